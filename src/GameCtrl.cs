@@ -1,4 +1,6 @@
 public delegate void ActionClickItemUpgradeSkill(ItemUpgradeSkill param);
+public delegate void ActionClickItemMyTeam(ItemMyTeam param);
+public delegate void ActionClickItemUpgradeLevel(ItemUpgradeLevel param);
 
 public enum StateGame
 {
