@@ -19,7 +19,8 @@ namespace UnityEngine
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
 		public static implicit operator bool(Object o) { return !IsNull(o); }
-		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+		/// <summary>Destroyed, or a component made with new that no GameObject holds.</summary>
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed || o is Component c && c.gameObject == null; }
 		public static bool operator ==(Object a, Object b)
 		{
 			if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);

@@ -332,6 +332,12 @@ namespace UnityEngine.SceneManagement
 	{
 		public int buildIndex;
 		public string name { get { return Host.SceneName(buildIndex); } }
+		public bool isLoaded { get { return buildIndex >= 0; } }
+		public bool IsValid() { return buildIndex >= 0; }
+		public static bool operator ==(Scene a, Scene b) { return a.buildIndex == b.buildIndex; }
+		public static bool operator !=(Scene a, Scene b) { return a.buildIndex != b.buildIndex; }
+		public override bool Equals(object o) { return o is Scene s && s == this; }
+		public override int GetHashCode() { return buildIndex; }
 	}
 	public enum LoadSceneMode { Single, Additive }
 
@@ -339,6 +345,11 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		public static Scene GetActiveScene() { return new Scene { buildIndex = Host.sceneIndex }; }
+		/// <summary>Only the active scene is loaded; another name gives an invalid scene.</summary>
+		public static Scene GetSceneByName(string name)
+		{
+			return new Scene { buildIndex = Host.SceneIndex(name) == Host.sceneIndex ? Host.sceneIndex : -1 };
+		}
 		public static void LoadScene(string name) { Host.pendingScene = name; }
 		public static void LoadScene(int index) { Host.pendingScene = Host.SceneName(index); }
 		public static AsyncOperation LoadSceneAsync(string name)
