@@ -1,0 +1,11 @@
+// Scenes not built yet. Each builder removes its own lines here when its file exists.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void BuildSelectStage() { }
+	static void BuildSelectLevel() { }
+	static void BuildLoading() { }
+	static void BuildGamePlay() { }
+	static void RegisterGamePlayPrefabs() { }
+}
