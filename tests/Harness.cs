@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,7 +23,10 @@ public class Harness
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
 		Environment.SetEnvironmentVariable("FB_USER", fbUser);
 		Facebook.Unity.FB.LogOut();
-		typeof(GlobalGame).TypeInitializer.Invoke(null, null);
+		// GlobalGame took its save paths from the folder of the first test: point them here.
+		var old = GlobalGame.pathLocal;
+		foreach (var f in typeof(GlobalGame).GetFields(BindingFlags.Public | BindingFlags.Static))
+			if (f.GetValue(null) is string s && s.StartsWith(old)) f.SetValue(null, dir + s.Substring(old.Length));
 		Time.timeScale = 1f;
 		Host.errors.Clear();
 		if (!registered) { Scenes.Register(); registered = true; }

@@ -3,9 +3,4 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static void BuildSelectStage() { }
-	static void BuildSelectLevel() { }
-	static void BuildLoading() { }
-	static void BuildGamePlay() { }
-	static void RegisterGamePlayPrefabs() { }
 }
