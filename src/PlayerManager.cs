@@ -122,6 +122,7 @@ public class PlayerManager : MonoBehaviour
             {
                 case "MyTeam":
                     DataManager.docPlayerInfo.Save(GlobalGame.pathPlayerInfo);
+                    DataManager.docPoki.Save(GlobalGame.pathPoki);
                     // -1 ends the MyTeam tutorial, because PosMyTeam.OnClick only steps it while
                     // the value is 0.
                     PlayerPrefs.SetInt(GlobalGame.STATE_TUT_MYTEAM, -1);

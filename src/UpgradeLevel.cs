@@ -155,9 +155,9 @@ public class UpgradeLevel : MonoBehaviour {
 		// ConvertLevelToExp must stay positive or this never ends. Exp 90 plus 30 against a cost
 		// of 100 gives exp 20 at the next level.
 		while (dexp >= dmaxExp) {
-			dmaxExp = DataManager.ConvertLevelToExp (dlevel);
 			dexp -= dmaxExp;
 			dlevel++;
+			dmaxExp = DataManager.ConvertLevelToExp (dlevel);
 
 		}
 		txtExp.text = dexp.ToString ();

@@ -388,6 +388,16 @@ namespace UnityEngine
 				return copy;
 			}
 			if (value is UnityEngine.Events.UnityEvent e) return e.CopyFor(v => Remap(v, map));
+			// A plain [Serializable] class (not the runtime's own) is copied by value, as Unity serializes it.
+			var type = value.GetType();
+			if (type.IsClass && !(value is Object) && !(value is Delegate) && type.Assembly != typeof(object).Assembly && type.IsDefined(typeof(SerializableAttribute), false))
+			{
+				var copy = Activator.CreateInstance(type, true);
+				map[value] = copy;
+				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					f.SetValue(copy, Remap(f.GetValue(value), map));
+				return copy;
+			}
 			return value;
 		}
 	}

@@ -148,4 +148,32 @@ namespace UnityEngine.EventSystems
 	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+
+	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+
+	/// <summary>
+	/// The listeners wired in the editor for pointer events on a UI object: each entry calls its
+	/// methods when the input delivers that event (OnPointerDown, OnPointerUp, OnBeginDrag, OnDrag,
+	/// OnEndDrag, sent by the host's typed drag).
+	/// </summary>
+	public class EventTrigger : MonoBehaviour
+	{
+		[Serializable] public class TriggerEvent : UnityEvent { }
+		[Serializable] public class Entry
+		{
+			public EventTriggerType eventID;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+		public List<Entry> triggers = new List<Entry>();
+		void Execute(EventTriggerType id)
+		{
+			foreach (var entry in triggers.ToArray())
+				if (entry.eventID == id) entry.callback.Invoke();
+		}
+		public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown); }
+		public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp); }
+		public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag); }
+		public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag); }
+		public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag); }
+	}
 }
