@@ -82,7 +82,7 @@ public class MainManager : MonoBehaviour {
                 item.Attribute("id").SetValue(string.Empty);
             }
             DataManager.docPlayerInfo.Save(GlobalGame.pathPlayerInfo);
-            PlayerPrefs.SetInt("StateTus", 0);
+            PlayerPrefs.SetInt(GlobalGame.STATE_TUT_MAIN, 0);
             panelStartGame.gameObject.SetActive(true);
             PlayerPrefs.SetString("map", "Sprout");
             PlayerPrefs.SetString("stage", "Normal");

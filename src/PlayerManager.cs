@@ -66,8 +66,8 @@ public class PlayerManager : MonoBehaviour
         string last_time = elementPlayer.Attribute("last_time").Value;
 
         // Offline refill. The cap here is the inspector value of maxNangluong, because the file
-        // value is read only further down. last_time is written only when it is empty or energy is
-        // already full.
+        // value is read only further down. last_time is then set to now, so the next load counts
+        // only the time since this one.
         if (last_time != string.Empty && nangluong < maxNangluong)
         {
             // The stored string is parsed with the current culture, the same culture
@@ -83,10 +83,7 @@ public class PlayerManager : MonoBehaviour
             if (nangluong > maxNangluong)
                 nangluong = maxNangluong;
         }
-        else
-        {
-            elementPlayer.Attribute("last_time").SetValue(DateTime.UtcNow.ToString());
-        }
+        elementPlayer.Attribute("last_time").SetValue(DateTime.UtcNow.ToString());
 
         maxNangluong = int.Parse(elementPlayer.Attribute("max_nangluong").Value);
         elementPlayer.Attribute("nangluong").SetValue(nangluong);

@@ -15,8 +15,11 @@ public static partial class Scenes
 		Host.AddScene("Loading", BuildLoading);
 		Host.AddScene("GamePlay", BuildGamePlay);
 		RegisterSharedPrefabs();
+		RegisterMainPrefabs();
 		RegisterMyTeamPrefabs();
 		RegisterStogragePrefabs();
+		RegisterStagePrefabs();
 		RegisterGamePlayPrefabs();
+		RegisterParticlePrefabs();
 	}
 }
