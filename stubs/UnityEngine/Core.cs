@@ -153,6 +153,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool found = false;
+			if (!activeInHierarchy) return;
 			foreach (var b in components.OfType<MonoBehaviour>().ToArray())
 				found |= Host.CallByName(b, methodName, value);
 			if (!found && options == SendMessageOptions.RequireReceiver)
