@@ -1433,6 +1433,8 @@ public class EffectManager : MonoBehaviour {
 			// The unit is reactivated inside the callback, so it stays hidden until the effect
 			// arrives.
 			posTarget.gameObject.SetActive(true);
+			// The blow that felled it may have left its Hp below zero.
+			posTarget.Hp = 0;
 			posTarget.SetHP(value, true);
 			posTarget.imgPoki.color = Color.white;
 			// Hides the first effect in ListEff that still targets the revived unit; the break
