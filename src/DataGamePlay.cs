@@ -154,6 +154,7 @@ public class DataGamePlay : MonoBehaviour {
         // countLevel.
         int indexLevel = int.Parse(elementLevel.Name.ToString().Remove(0, 5));
         int indexMaxLevel = int.Parse(elementLevel.Parent.Attribute("countLevel").Value);
+        elementNextLevel = null;
         if(indexLevel<indexMaxLevel)
         {
             elementNextLevel = elementLevel.Parent.Element("Level" + (indexLevel + 1));

@@ -373,7 +373,7 @@ public class GamePlayAction : MonoBehaviour
   {
     posAction.SetNo(value);
     bonusNo.GetComponent<AudioSource>().Play();
-    bonusNo.GetComponentInChildren<Text>().text = "+" + value;
+    bonusNo.GetComponentInChildren<Text>(true).text = "+" + value;
     bonusNo.gameObject.transform.position = posAction.imgPoki.transform.position + Vector3.up;
     bonusNo.gameObject.SetActive(true);
     // The energy bonus label stays up for 1.5 s of scaled time.
@@ -383,6 +383,7 @@ public class GamePlayAction : MonoBehaviour
 
   internal void NextStage()
   {
+    if (GamePlayManager.stateGame != StateGame.Play) return;
     ChangeStatePos();
     // The clock is shown only during the player's turn.
     goClock.SetActive(GamePlayManager.isPlayer);

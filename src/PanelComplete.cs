@@ -56,6 +56,7 @@ public class PanelComplete : MonoBehaviour
 		LeanTween.move(txtCoinBonus.gameObject, txtCoin.transform.position, 1.5f).setOnComplete(()=>{
             coin += DataGamePlay.coin;
             dCoin += DataGamePlay.coin;
+            txtCoin.text = dCoin + string.Empty;
             txtCoinBonus.text = string.Empty;
         });
 

@@ -23,7 +23,6 @@ public class TutGamePlay : MonoBehaviour {
         // Already finished, so the turn clock starts straight away.
         if (PlayerPrefs.GetInt(GlobalGame.STATE_TUT_ITEMGAMEPLAY) == -1)
         {
-            YourTurn.Instance.Show(GamePlayAction.Instance.goClock, true);
             Skip();
             return;
         }
