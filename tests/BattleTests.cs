@@ -95,8 +95,8 @@ public class BattleTests
 	public void TheBattleStartsFromSelectLevelWithTheSavedTeamTheLevelsEnemiesAndTheClock()
 	{
 		var h = new Harness();
-		h.Do("click btnPlay", "click Pos1/btnPos1", "drag ButtonStartGame ButtonStartGame", "send ButtonStartGame OnMouseDown",
-			"send ButtonStartGame OnMouseDrag", "send ButtonStartGame OnMouseUp", "click btnMyTeam", "wait 1", "click ItemMyTeam(Clone)",
+		h.NewGame(1);
+		h.Do("click btnMyTeam", "wait 1", "click ItemMyTeam(Clone)",
 			"click Pos1", "click btnBack", "click btnAdventure", "wait 1", "click Sprout", "wait 1", "click Level1", "wait 5");
 		Assert.Equal("GamePlay", h.Scene);
 		Assert.True(h.Active("StartGame"));

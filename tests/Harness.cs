@@ -39,6 +39,13 @@ public class Harness
 		foreach (var line in lines) Commands.Execute(line);
 	}
 
+	/// <summary>A new game through Main: Play, then the starter of slot n (1 leaf, 2 fire, 3 water) held and confirmed.</summary>
+	public void NewGame(int n)
+	{
+		Do("click btnPlay", "click Pos" + n + "/btnPos" + n, "send ButtonStartGame OnMouseDown", "send ButtonStartGame OnMouseDrag",
+			"send ButtonStartGame OnMouseUp");
+	}
+
 	public string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 	public GameObject Find(string name) { return Commands.Find(name); }
 	public string Text(string name) { return Find(name).GetComponent<Text>().text; }

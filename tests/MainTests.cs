@@ -16,8 +16,7 @@ public class MainTests
 	static Harness NewGame()
 	{
 		var h = new Harness();
-		h.Do("click btnPlay", "click Pos3/btnPos3");
-		h.Do(confirm);
+		h.NewGame(3);
 		return h;
 	}
 

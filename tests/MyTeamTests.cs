@@ -12,8 +12,7 @@ public class MyTeamTests
 	static Harness Team(params string[] more)
 	{
 		var h = new Harness();
-		h.Do("click btnPlay", "click Pos1/btnPos1", "drag ButtonStartGame ButtonStartGame",
-			"send ButtonStartGame OnMouseDown", "send ButtonStartGame OnMouseDrag", "send ButtonStartGame OnMouseUp");
+		h.NewGame(1);
 		foreach (var id in more)
 			DataManager.AddPoki(DataManager.listPokidex.First(p => p.Id == id));
 		PlayerPrefs.SetInt(GlobalGame.STATE_TUT_MYTEAM, -1);
@@ -35,8 +34,8 @@ public class MyTeamTests
 	public void TheTutorialStepsOnTheFirstSlotTapAndEndsOnBackWithTheTeamSaved()
 	{
 		var h = new Harness();
-		h.Do("click btnPlay", "click Pos1/btnPos1", "drag ButtonStartGame ButtonStartGame",
-			"send ButtonStartGame OnMouseDown", "send ButtonStartGame OnMouseDrag", "send ButtonStartGame OnMouseUp", "click btnMyTeam", "wait 1");
+		h.NewGame(1);
+		h.Do("click btnMyTeam", "wait 1");
 		Assert.Equal("Tap your monster, then tap a slot to put it in your team.", h.Text("txtTut"));
 		Assert.False(h.Active("btnBack"));
 

@@ -14,8 +14,8 @@ public class StageTests
 	static Harness Adventure()
 	{
 		var h = new Harness();
-		h.Do("click btnPlay", "click Pos1/btnPos1", "drag ButtonStartGame ButtonStartGame", "send ButtonStartGame OnMouseDown",
-			"send ButtonStartGame OnMouseDrag", "send ButtonStartGame OnMouseUp", "click btnMyTeam", "wait 1",
+		h.NewGame(1);
+		h.Do("click btnMyTeam", "wait 1",
 			"click ItemMyTeam(Clone)", "click Pos1", "click btnBack", "click btnAdventure", "wait 1");
 		return h;
 	}
