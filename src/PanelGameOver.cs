@@ -31,7 +31,8 @@ public class PanelGameOver : MonoBehaviour
             for (int i = 0; i < GamePlayAction.Instance.TeamPos1.Count; i++)
             {
                 GamePlayAction.Instance.TeamPos1[i].gameObject.SetActive(true);
-                // Integer halving, so a base Hp of 75 revives with 37.
+                // Integer halving, so a base Hp of 75 revives with 37, whatever the blow left below zero.
+                GamePlayAction.Instance.TeamPos1[i].Hp = 0;
                 GamePlayAction.Instance.TeamPos1[i].SetHP(GamePlayAction.Instance.TeamPos1[i].info.Hp / 2, false);
                 GamePlayAction.Instance.TeamPos1[i].imgPoki.color = Color.white;
                 GamePlayManager.isPlayer = false;

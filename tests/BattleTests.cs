@@ -392,11 +392,11 @@ public class BattleTests
 		Assert.Equal(new[] { "10", "30" }, new[] { h.Text("PanelGameOver/txtDiamond"), h.Text("PanelGameOver/txtCoin") });
 		Assert.False(h.Active("Team1/Pos1"));
 
-		// Go on: Leafy is back with half its health added, and the player plays on.
+		// Go on: Leafy is back with half its health, and the player plays on.
 		h.Do("click btnGoOn");
 		Assert.False(h.Active("PanelGameOver"));
 		Assert.True(h.Active("Team1/Pos1"));
-		Assert.Equal(5 - 36 + 150, Unit(h, "Team1/Pos1").Hp);
+		Assert.Equal(150, Unit(h, "Team1/Pos1").Hp);
 		Assert.Equal("30", h.Basic.Attribute("diamond").Value);
 		h.Do("wait 1");
 		Assert.True(IsPlayer);
