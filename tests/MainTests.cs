@@ -39,7 +39,9 @@ public class MainTests
 	{
 		var h = new Harness();
 		DataManager.docPlayerInfo.Root.Element("MyTeam").Element("Pos1").SetAttributeValue("id", "1leafy");
+		PlayerPrefs.SetInt("StateTut", -1);
 		h.Do("click btnPlay");
+		Assert.Equal(0, PlayerPrefs.GetInt("StateTut"));
 		Assert.Equal("", h.Basic.Parent.Element("MyTeam").Element("Pos1").Attribute("id").Value);
 		Assert.True(h.Active("PanelStartGame"));
 		Assert.Equal(new[] { "Leafy 300 30", "Flamy 260 36", "Bubby 340 28" }, new[] { 1, 2, 3 }.Select(i =>
@@ -211,12 +213,17 @@ public class MainTests
 
 		save = h.Save("PlayerInfo.xml");
 		save.Root.Element("Basic").SetAttributeValue("nangluong", 5);
-		save.Root.Element("Basic").SetAttributeValue("last_time", DateTime.UtcNow.AddMinutes(-90).ToString());
+		save.Root.Element("Basic").SetAttributeValue("last_time", DateTime.UtcNow.AddMinutes(-30).ToString());
 		save.Save(Path.Combine(h.dir, "PlayerInfo.xml"));
+		// The half hour away gives ten, counted once: loading Main after Start adds nothing more.
 		h = new Harness(h.dir);
+		Assert.Equal("15", h.Basic.Attribute("nangluong").Value);
 		h.Do("click btnPlay");
+		Assert.Equal("15", h.Basic.Attribute("nangluong").Value);
+		// Never past the cap.
+		DataManager.docPlayerInfo.Root.Element("Basic").SetAttributeValue("last_time", DateTime.UtcNow.AddMinutes(-90).ToString());
+		h.Do("click btnBack");
 		Assert.Equal("20", h.Basic.Attribute("nangluong").Value);
-		Assert.Equal("MAX", h.Text("txtNangLuong"));
 		h.NoErrors();
 	}
 

@@ -50,6 +50,10 @@ public class MyTeamTests
 		Assert.Equal("Main", h.Scene);
 		Assert.Equal(-1, PlayerPrefs.GetInt(GlobalGame.STATE_TUT_MYTEAM));
 		Assert.Equal("1leafy", h.Save("PlayerInfo.xml").Root.Element("MyTeam").Element("Pos1").Attribute("id").Value);
+		// The team is there after a restart too.
+		h = new Harness(h.dir);
+		h.Do("click btnPlay", "click btnMyTeam", "wait 1");
+		Assert.Equal("Leafy", Slot(h, 1));
 		h.NoErrors();
 	}
 
