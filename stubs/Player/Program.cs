@@ -13,7 +13,7 @@ public static class Program
 		Host.Run(Commands.settle);
 		Commands.PrintChanges(before);
 		string line;
-		while (!Host.quit && (line = Console.ReadLine()) != null)
+		while ((line = Console.ReadLine()) != null)
 		{
 			line = line.Trim();
 			if (line == string.Empty || line.StartsWith("#")) continue;

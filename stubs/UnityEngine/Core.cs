@@ -10,7 +10,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
 
 	public class Object
 	{
@@ -30,44 +29,18 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object other ? this == other : o == null && IsNull(this); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
 		{
 			if (IsNull(obj)) return;
 			if (t <= 0f) Host.DestroyNow(obj);
 			else Host.DestroyLater(obj, Time.time + t);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Host.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Host.Instantiate(original, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Host.Instantiate(original, parent); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Host.Instantiate(original, parent); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			var copy = (T)Host.Instantiate(original, null);
-			var t = Host.GameObjectOf(copy).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return copy;
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			var copy = (T)Host.Instantiate(original, parent);
-			var t = Host.GameObjectOf(copy).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return copy;
-		}
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			return Host.LiveObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault(c => Host.GameObjectOf(c).activeInHierarchy);
-		}
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return Host.LiveObjects().SelectMany(g => g.components).OfType<T>().Where(c => Host.GameObjectOf(c).activeInHierarchy).ToArray();
 		}
 	}
 
@@ -76,11 +49,8 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfValue = true;
 		internal bool isPrefab;
-		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; internal set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, typeof(Transform)) { }
 		public GameObject(string name, params Type[] components)
 		{
@@ -107,7 +77,6 @@ namespace UnityEngine
 			if (value) Host.Wake(this);
 			else foreach (var b in before) Host.Disable(b);
 		}
-		public bool CompareTag(string value) { return tag == value; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -117,8 +86,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
@@ -137,18 +104,8 @@ namespace UnityEngine
 			list.AddRange(go.components.OfType<T>());
 			foreach (var child in go.transform.children.ToArray()) Collect(child.gameObject, includeInactive, list);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parent)
-			{
-				var c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -159,23 +116,6 @@ namespace UnityEngine
 			if (!found && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var b in GetComponentsInChildren<MonoBehaviour>()) Host.CallByName(b, methodName, value);
-		}
-
-		public static GameObject Find(string name)
-		{
-			return Host.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-		}
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return Host.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Host.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -183,21 +123,11 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public bool CompareTag(string value) { return gameObject.tag == value; }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -209,7 +139,6 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
-		public Transform root { get { return parentValue == null ? this : parentValue.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
@@ -269,9 +198,6 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -280,12 +206,6 @@ namespace UnityEngine
 			var s = lossyScale;
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
-		public void Translate(Vector3 v) { Translate(v, Space.Self); }
-		public void Translate(Vector3 v, Space space) { position += space == Space.World ? v : rotation * v; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void LookAt(Transform target) { }
 	}
 
 	public class Behaviour : Component
@@ -313,22 +233,10 @@ namespace UnityEngine
 		internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			var m = Host.FindMethod(GetType(), methodName, value);
-			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
-		}
-		public void StopCoroutine(Coroutine routine) { Host.StopCoroutine(this, c => c == routine); }
-		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutine(this, c => c.Holds(routine)); }
-		public void StopCoroutine(string methodName) { Host.StopCoroutine(this, c => c.methodName == methodName); }
-		public void StopAllCoroutines() { Host.StopCoroutine(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Host.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
@@ -341,13 +249,10 @@ namespace UnityEngine
 		internal object waitingOn;
 		internal float resumeAt;
 		internal bool done;
-		internal string methodName;
-		internal bool Holds(IEnumerator e) { return stack.Contains(e); }
 	}
 
 	public class YieldInstruction { }
 	public class WaitForEndOfFrame : YieldInstruction { }
-	public class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal float seconds;
@@ -366,18 +271,8 @@ namespace UnityEngine
 		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
 		public override bool keepWaiting { get { return !predicate(); } }
 	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }

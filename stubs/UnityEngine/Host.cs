@@ -23,7 +23,6 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		internal static int sceneIndex = -1;
 		internal static string pendingScene;
-		public static bool quit;
 
 		class InvokeTimer
 		{
@@ -73,11 +72,8 @@ namespace UnityEngine
 		/// <summary>Runs one frame of the simulated clock.</summary>
 		public static void Frame()
 		{
-			Time.unscaledDeltaTime = frameStep;
 			Time.deltaTime = frameStep * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.unscaledTime += frameStep;
-			Time.frameCount++;
 			var behaviours = LiveObjects().Where(g => g.activeInHierarchy)
 				.SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
 			foreach (var b in behaviours) Start(b);
@@ -258,8 +254,6 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			var c = new Coroutine { owner = owner };
-			var m = routine.GetType().Name;
-			c.methodName = m.StartsWith("<") ? m.Substring(1, m.IndexOf('>') - 1) : m;
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Step(c);
@@ -281,7 +275,6 @@ namespace UnityEngine
 			if (w == null || w is WaitForEndOfFrame) return false;
 			if (w is WaitForSeconds) return Time.time < c.resumeAt;
 			if (w is Coroutine other) return !other.done;
-			if (w is AsyncOperation op) return !op.isDone;
 			return false;
 		}
 
@@ -346,8 +339,6 @@ namespace UnityEngine
 		{
 			var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
 			go.isPrefab = false;
-			go.tag = src.tag;
-			go.layer = src.layer;
 			go.activeSelfValue = src.activeSelfValue;
 			map[src] = go;
 			map[src.transform] = go.transform;

@@ -12,17 +12,14 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledTime, unscaledDeltaTime;
+		public static float time, deltaTime;
 		public static float timeScale = 1f;
-		public static int frameCount;
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float fixedDeltaTime = 0.02f;
 		/// <summary>Raised once a frame after Update and the coroutines (the tween library runs on it).</summary>
 		internal static event Action onFrame;
 		internal static void RaiseFrame() { if (onFrame != null) onFrame(); }
 	}
 
-	public enum KeyCode { None, A, R, S, Z, Escape, Space, Return, Backspace }
+	public enum KeyCode { A, R, S, Z, Escape }
 
 	/// <summary>The host sets the mouse and keys; key and button edges last one frame.</summary>
 	public static class Input
@@ -31,11 +28,9 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static bool mouseHeld, mouseDown, mouseUp;
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-		public static int touchCount { get { return 0; } }
 
 		public static void PressKey(KeyCode key) { keysDown.Add(key); }
 		public static void MouseDown(Vector3 at) { mousePosition = at; mouseHeld = mouseDown = true; }
@@ -49,8 +44,6 @@ namespace UnityEngine
 	{
 		static Camera mainCamera;
 		public float aspect = 0.5625f;
-		public float orthographicSize = 5f;
-		public Color backgroundColor;
 		public static Camera main
 		{
 			get
@@ -62,7 +55,6 @@ namespace UnityEngine
 			}
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
 	}
 
 	public class Collider2D : Behaviour
@@ -100,7 +92,7 @@ namespace UnityEngine
 	{
 		public int width, height;
 	}
-	public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+	public enum TextureFormat { RGB24 }
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
@@ -125,7 +117,6 @@ namespace UnityEngine
 	{
 		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
 		public static Object Load(string path, Type type)
 		{
 			if (type == typeof(TextAsset))
@@ -169,21 +160,13 @@ namespace UnityEngine
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
 		}
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
 			JsonElement v;
 			return Values.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
-		}
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			JsonElement v;
-			return Values.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
 		}
 		public static string GetString(string key, string defaultValue = "")
 		{
@@ -192,7 +175,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
+	public enum RuntimePlatform { Android, LinuxPlayer }
 
 	public static class Application
 	{
@@ -208,26 +191,17 @@ namespace UnityEngine
 			}
 		}
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate;
-		public static void Quit() { Host.quit = true; }
-		public static void OpenURL(string url) { }
 	}
 
 	public static class Screen
 	{
 		public static int width = 720, height = 1280;
-		public static int sleepTimeout;
 	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static class Debug
 	{
 		public static void Log(object message) { }
-		public static void LogWarning(object message) { }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogException(Exception e) { Host.Report(e); }
 	}
 
 	public class AudioClip : Object
@@ -237,30 +211,19 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop, mute, playOnAwake;
+		public bool loop;
 		public float volume = 1f;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { }
 	}
 
-	/// <summary>No clips exist: it keeps the parameters and the state last asked for.</summary>
+	/// <summary>No clips exist: it keeps the state last asked for.</summary>
 	public class Animator : Behaviour
 	{
-		public float speed = 1f;
 		public string state;
-		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public void Play(string stateName) { state = stateName; }
-		public void Play(string stateName, int layer) { state = stateName; }
-		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
-		public void SetTrigger(string name) { parameters[name] = true; }
-		public void ResetTrigger(string name) { parameters.Remove(name); }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
 	}
 
 	public class ParticleSystem : Component
@@ -268,57 +231,39 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Clear() { }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName;
 	}
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
-	public class MeshRenderer : Renderer { }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
-		public int fontSize;
-		public TextAnchor anchor;
-	}
-
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0.9f; } }
-		public bool allowSceneActivation = true;
 	}
 
 	/// <summary>No network here: every request ends at once with an error.</summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
 		public WWW(string url) { }
 		public string text { get { return string.Empty; } }
 		public string error { get { return "no network"; } }
 		public float progress { get { return 1f; } }
-		public bool isDone { get { return true; } }
-		public void Dispose() { }
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject
 	{
@@ -332,14 +277,11 @@ namespace UnityEngine.SceneManagement
 	{
 		public int buildIndex;
 		public string name { get { return Host.SceneName(buildIndex); } }
-		public bool isLoaded { get { return buildIndex >= 0; } }
-		public bool IsValid() { return buildIndex >= 0; }
 		public static bool operator ==(Scene a, Scene b) { return a.buildIndex == b.buildIndex; }
 		public static bool operator !=(Scene a, Scene b) { return a.buildIndex != b.buildIndex; }
 		public override bool Equals(object o) { return o is Scene s && s == this; }
 		public override int GetHashCode() { return buildIndex; }
 	}
-	public enum LoadSceneMode { Single, Additive }
 
 	/// <summary>A load takes effect at the end of the frame, as in the player.</summary>
 	public static class SceneManager
@@ -351,12 +293,5 @@ namespace UnityEngine.SceneManagement
 			return new Scene { buildIndex = Host.SceneIndex(name) == Host.sceneIndex ? Host.sceneIndex : -1 };
 		}
 		public static void LoadScene(string name) { Host.pendingScene = name; }
-		public static void LoadScene(int index) { Host.pendingScene = Host.SceneName(index); }
-		public static AsyncOperation LoadSceneAsync(string name)
-		{
-			Host.pendingScene = name;
-			return new AsyncOperation();
-		}
-		public static AsyncOperation LoadSceneAsync(int index) { return LoadSceneAsync(Host.SceneName(index)); }
 	}
 }

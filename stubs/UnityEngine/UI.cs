@@ -11,19 +11,13 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 anchoredPosition
-		{
-			get { return localPosition; }
-			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 	}
 
 	public class Canvas : Behaviour
 	{
 		public bool overrideSorting;
-		public int sortingOrder;
 	}
 }
 
@@ -33,8 +27,8 @@ namespace UnityEngine.Events
 
 	/// <summary>
 	/// Runtime listeners are the ones the code adds; persistent ones stand for the listeners wired
-	/// in the editor: a method called by name on a component, kept through RemoveAllListeners and
-	/// copied (pointing into the copy) by Instantiate.
+	/// in the editor: a method called by name on a component, copied (pointing into the copy) by
+	/// Instantiate.
 	/// </summary>
 	public class UnityEvent
 	{
@@ -42,8 +36,6 @@ namespace UnityEngine.Events
 		internal readonly List<KeyValuePair<Component, string>> persistent = new List<KeyValuePair<Component, string>>();
 		internal readonly List<object> persistentArgs = new List<object>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void AddPersistentListener(Component target, string method, object arg = null)
 		{
 			persistent.Add(new KeyValuePair<Component, string>(target, method));
@@ -71,36 +63,26 @@ namespace UnityEngine.UI
 	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public void SetNativeSize() { }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
 	}
 
 	public class MaskableGraphic : Graphic { }
 
-	public enum FontStyle { Normal, Bold }
-
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public int fontSize = 14;
-		public TextAnchor alignment;
 	}
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
-		public Type type;
 		public float fillAmount = 1f;
-		public bool preserveAspect;
 	}
 
 	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
-		public Graphic targetGraphic;
 		public Image image { get { return GetComponent<Image>(); } }
 	}
 
@@ -115,7 +97,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public enum GridLayoutConstraint { Flexible, FixedColumnCount, FixedRowCount }
+	public enum GridLayoutConstraint { FixedColumnCount }
 
 	/// <summary>Lays its active children out in rows of constraintCount cells, left to right, top down.</summary>
 	public class GridLayoutGroup : MonoBehaviour
@@ -145,11 +127,7 @@ namespace UnityEngine.EventSystems
 	{
 		public Vector2 position;
 	}
-	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
-
-	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+	public enum EventTriggerType { PointerDown, PointerUp, Drag, BeginDrag, EndDrag }
 
 	/// <summary>
 	/// The listeners wired in the editor for pointer events on a UI object: each entry calls its
