@@ -25,7 +25,7 @@ public class BattleTests
 		}
 		DataManager.docPoki.Save(GlobalGame.pathPoki);
 		DataManager.docPlayerInfo.Save(GlobalGame.pathPlayerInfo);
-		PlayerPrefs.SetString("map", "Sprout");
+		if (!PlayerPrefs.HasKey("map")) PlayerPrefs.SetString("map", "Sprout");
 		PlayerPrefs.SetString("stage", "Normal");
 		PlayerPrefs.SetString("level", level);
 		if (!PlayerPrefs.HasKey(GlobalGame.STATE_TUT_ITEMGAMEPLAY))
@@ -350,6 +350,20 @@ public class BattleTests
 			save.Element("Sprout").Element("Hard").Element("Level1").Attribute("state").Value,
 			save.Element("Volcano").Attribute("state").Value, save.Element("Volcano").Element("Normal").Attribute("state").Value });
 		Assert.Equal(new[] { "Hard", "Level1" }, new[] { PlayerPrefs.GetString("stage"), PlayerPrefs.GetString("level") });
+		h.NoErrors();
+	}
+
+	[Fact]
+	public void WinningTheLastLevelOfTheLastWorldShownOpensTheOneAfterIt()
+	{
+		var h = new Harness();
+		PlayerPrefs.SetInt(GlobalGame.STATE_TUT_POKIGAMEPLAY, -1);
+		PlayerPrefs.SetInt(GlobalGame.STATE_TUT_FOSSIL, -1);
+		PlayerPrefs.SetString("map", "Volcano");
+		Win(h, "Level3", "3flameking");
+		h.Do("click btnLeave");
+		Assert.Equal("SelectStage", h.Scene);
+		Assert.Equal("true", h.Save("SelectLevel.xml").Root.Element("Glacier").Attribute("state").Value);
 		h.NoErrors();
 	}
 
