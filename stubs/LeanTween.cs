@@ -40,7 +40,7 @@ public class LTDescr
 	internal Vector3[] path;
 	internal float time, delay, passed;
 	internal LeanTweenType ease = LeanTweenType.linear;
-	internal bool pingPong, backward, started, removed, orientToPath;
+	internal bool pingPong, backward, started, removed;
 	internal int loopCount = 1;
 	internal Action onComplete;
 
@@ -59,9 +59,7 @@ public class LTDescr
 	/// <summary>Ping-pong forever, unless setLoopCount follows.</summary>
 	public LTDescr setLoopPingPong()
 	{
-		pingPong = true;
-		loopCount = -1;
-		return this;
+		return setLoopType(LeanTweenType.pingPong);
 	}
 
 	/// <summary>pingPong runs there and back; any other type restarts from the start. Forever, unless
@@ -85,10 +83,9 @@ public class LTDescr
 		return this;
 	}
 
-	/// <summary>Recorded only: the game passes false, so the object is never turned.</summary>
+	/// <summary>The game passes false, so the object is never turned.</summary>
 	public LTDescr setOrientToPath(bool doesOrient)
 	{
-		orientToPath = doesOrient;
 		return this;
 	}
 

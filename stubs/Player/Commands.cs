@@ -70,7 +70,7 @@ public static class Commands
 	/// <summary>A GameObject by name or by a path of names ending in it; an active one first.</summary>
 	public static GameObject Find(string name)
 	{
-		var found = Host.SceneObjects().Where(g => Path(g) == name || Path(g).EndsWith("/" + name))
+		var found = Host.LiveObjects().Where(g => Path(g) == name || Path(g).EndsWith("/" + name))
 			.OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
 		if (found == null) throw new ArgumentException("no object " + name);
 		return found;
@@ -85,7 +85,7 @@ public static class Commands
 	public static List<KeyValuePair<string, string>> Snapshot()
 	{
 		var list = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("scene", SceneManager.GetActiveScene().name) };
-		foreach (var g in Host.SceneObjects().Where(g => g.activeInHierarchy))
+		foreach (var g in Host.LiveObjects().Where(g => g.activeInHierarchy))
 		{
 			var text = g.GetComponent<Text>();
 			if (text != null && text.enabled && text.text != string.Empty)

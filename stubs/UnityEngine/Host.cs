@@ -106,8 +106,8 @@ namespace UnityEngine
 			for (float t = 0f; t < seconds; t += frameStep) Frame();
 		}
 
-		internal static IEnumerable<GameObject> LiveObjects() { return live.Where(g => !g.destroyed).ToArray(); }
-		public static IEnumerable<GameObject> SceneObjects() { return LiveObjects(); }
+		/// <summary>The loaded scene's objects (not the prefabs), in the order they were made.</summary>
+		public static IEnumerable<GameObject> LiveObjects() { return live.Where(g => !g.destroyed).ToArray(); }
 
 		internal static void Register(GameObject go) { if (!go.isPrefab) live.Add(go); }
 
