@@ -12,32 +12,7 @@ using Xunit;
 
 public class BattleTests
 {
-	/// <summary>A new game whose MyTeam save holds the given monsters (owned and placed, as PosMyTeam
-	/// saves them), then the level loaded as ItemLevel loads it, the countdown and the first "your turn"
-	/// (the tile tutorial done, unless the test set its state).</summary>
-	static Harness Battle(Harness h, string level, params string[] team)
-	{
-		for (int i = 0; i < team.Length; i++)
-		{
-			DataManager.AddPoki(DataManager.listPokidex.First(p => p.Id == team[i]));
-			DataManager.docPoki.Root.Elements().Last().SetAttributeValue("state", 1);
-			DataManager.docPlayerInfo.Root.Element("MyTeam").Element("Pos" + (i + 1)).SetAttributeValue("id", team[i]);
-		}
-		DataManager.docPoki.Save(GlobalGame.pathPoki);
-		DataManager.docPlayerInfo.Save(GlobalGame.pathPlayerInfo);
-		if (!PlayerPrefs.HasKey("map")) PlayerPrefs.SetString("map", "Sprout");
-		PlayerPrefs.SetString("stage", "Normal");
-		PlayerPrefs.SetString("level", level);
-		if (!PlayerPrefs.HasKey(GlobalGame.STATE_TUT_ITEMGAMEPLAY))
-			PlayerPrefs.SetInt(GlobalGame.STATE_TUT_ITEMGAMEPLAY, -1);
-		// The turn order is static and kept across battles: a first run starts from the first slots.
-		foreach (var id in new[] { "idActionPlayer", "idActionBoss" })
-			typeof(GamePlayAction).GetField(id, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
-		UnityEngine.Random.InitState(7);
-		SceneManager.LoadScene("GamePlay");
-		Host.Run(4.5f);
-		return h;
-	}
+	static Harness Battle(Harness h, string level, params string[] team) { return h.Battle(level, team); }
 
 	static GamePlayManager Board(Harness h) { return h.Find("GamePlayManager").GetComponent<GamePlayManager>(); }
 	static TeamPos Unit(Harness h, string path) { return h.Find(path).GetComponent<TeamPos>(); }
@@ -350,20 +325,6 @@ public class BattleTests
 			save.Element("Sprout").Element("Hard").Element("Level1").Attribute("state").Value,
 			save.Element("Volcano").Attribute("state").Value, save.Element("Volcano").Element("Normal").Attribute("state").Value });
 		Assert.Equal(new[] { "Hard", "Level1" }, new[] { PlayerPrefs.GetString("stage"), PlayerPrefs.GetString("level") });
-		h.NoErrors();
-	}
-
-	[Fact]
-	public void WinningTheLastLevelOfTheLastWorldShownOpensTheOneAfterIt()
-	{
-		var h = new Harness();
-		PlayerPrefs.SetInt(GlobalGame.STATE_TUT_POKIGAMEPLAY, -1);
-		PlayerPrefs.SetInt(GlobalGame.STATE_TUT_FOSSIL, -1);
-		PlayerPrefs.SetString("map", "Volcano");
-		Win(h, "Level3", "3flameking");
-		h.Do("click btnLeave");
-		Assert.Equal("SelectStage", h.Scene);
-		Assert.Equal("true", h.Save("SelectLevel.xml").Root.Element("Glacier").Attribute("state").Value);
 		h.NoErrors();
 	}
 

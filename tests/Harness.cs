@@ -39,11 +39,42 @@ public class Harness
 		foreach (var line in lines) Commands.Execute(line);
 	}
 
+	/// <summary>A touch on the starter confirm: press, held over it, release.</summary>
+	public static readonly string[] confirm = { "send ButtonStartGame OnMouseDown", "send ButtonStartGame OnMouseDrag", "send ButtonStartGame OnMouseUp" };
+
 	/// <summary>A new game through Main: Play, then the starter of slot n (1 leaf, 2 fire, 3 water) held and confirmed.</summary>
 	public void NewGame(int n)
 	{
-		Do("click btnPlay", "click Pos" + n + "/btnPos" + n, "send ButtonStartGame OnMouseDown", "send ButtonStartGame OnMouseDrag",
-			"send ButtonStartGame OnMouseUp");
+		Do("click btnPlay", "click Pos" + n + "/btnPos" + n);
+		Do(confirm);
+	}
+
+	/// <summary>The given monsters owned and placed (as PosMyTeam saves them), with the given TypeSkills if any,
+	/// then the level loaded as ItemLevel loads it, the countdown and the first "your turn" (the tile
+	/// tutorial done, unless the test set its state).</summary>
+	public Harness Battle(string level, string[] team, int[] skills = null)
+	{
+		for (int i = 0; i < team.Length; i++)
+		{
+			DataManager.AddPoki(DataManager.listPokidex.First(p => p.Id == team[i]));
+			DataManager.docPoki.Root.Elements().Last().SetAttributeValue("state", 1);
+			if (skills != null) DataManager.docPoki.Root.Elements().Last().SetAttributeValue("typeskill", skills[i]);
+			DataManager.docPlayerInfo.Root.Element("MyTeam").Element("Pos" + (i + 1)).SetAttributeValue("id", team[i]);
+		}
+		DataManager.docPoki.Save(GlobalGame.pathPoki);
+		DataManager.docPlayerInfo.Save(GlobalGame.pathPlayerInfo);
+		if (!PlayerPrefs.HasKey("map")) PlayerPrefs.SetString("map", "Sprout");
+		PlayerPrefs.SetString("stage", "Normal");
+		PlayerPrefs.SetString("level", level);
+		if (!PlayerPrefs.HasKey(GlobalGame.STATE_TUT_ITEMGAMEPLAY))
+			PlayerPrefs.SetInt(GlobalGame.STATE_TUT_ITEMGAMEPLAY, -1);
+		// The turn order is static and kept across battles: a first run starts from the first slots.
+		foreach (var id in new[] { "idActionPlayer", "idActionBoss" })
+			typeof(GamePlayAction).GetField(id, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+		UnityEngine.Random.InitState(7);
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GamePlay");
+		Host.Run(4.5f);
+		return this;
 	}
 
 	public string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }

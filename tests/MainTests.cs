@@ -10,9 +10,6 @@ using Xunit;
 
 public class MainTests
 {
-	/// <summary>A touch on the starter confirm: press, held over it, release.</summary>
-	static readonly string[] confirm = { "send ButtonStartGame OnMouseDown", "send ButtonStartGame OnMouseDrag", "send ButtonStartGame OnMouseUp" };
-
 	static Harness NewGame()
 	{
 		var h = new Harness();
@@ -50,7 +47,7 @@ public class MainTests
 		Assert.False(h.Active("goTips"));
 
 		h.Do("click Pos3/btnPos3");
-		h.Do(confirm);
+		h.Do(Harness.confirm);
 		Assert.False(h.Active("PanelStartGame"));
 		Assert.True(h.Active("goTips"));
 		Assert.Equal("You have chosen bubby", h.Text("TutMessage/goRoot/txtContent"));

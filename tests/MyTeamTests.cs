@@ -130,13 +130,22 @@ public class MyTeamTests
 	}
 
 	[Fact]
-	public void HoldingAMonsterOpensItsInfo()
+	public void HoldingAMonsterOpensItsInfoWithItsSavedLevelAndBonus()
 	{
-		var h = Team();
+		var h = Team("1drippy");
+		h.Do("click btnBack");
+		var drippy = DataManager.docPoki.Root.Elements().Last();
+		drippy.SetAttributeValue("level", 3);
+		drippy.SetAttributeValue("bonusAtk", 5);
+		h.Do("click btnMyTeam", "wait 1", "click btnWater");
 		Assert.Equal(0f, h.Find("TutPokiInfo").transform.localScale.x);
 		h.Do("send ItemMyTeam(Clone) DownButton", "wait 1");
 		Assert.Equal(1f, h.Find("TutPokiInfo").transform.localScale.x);
-		Assert.Equal("Leafy", h.Text("TutPokiInfo/txtName"));
+		Assert.Equal(new[] { "Drippy", "3/20", "18+5", "220" }, new[] { "txtName", "txtLevel", "txtAtk", "txtHp" }.Select(t => h.Text("TutPokiInfo/" + t)));
+		// Shown outside the Pokidex, the monster counts as seen; its line of two locks the last slot.
+		Assert.Equal(Color.white, h.Find("TutPokiInfo").GetComponent<TutPokiInfo>().imgPokiStart.color);
+		Assert.False(h.Active("TutPokiInfo/btnPos3"));
+		Assert.True(h.Find("TutPokiInfo/btnPos2").GetComponent<UnityEngine.UI.Button>().interactable);
 		h.NoErrors();
 	}
 }

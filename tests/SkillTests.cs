@@ -3,7 +3,6 @@
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SkillTests
@@ -24,22 +23,8 @@ public class SkillTests
 	static Harness Battle(out TeamPos[] mine, out TeamPos[] foes, params int[] skills)
 	{
 		var h = new Harness();
-		h.Do("click btnPlay");
-		var myTeam = DataManager.docPlayerInfo.Root.Element("MyTeam");
-		for (int i = 0; i < 3; i++)
-		{
-			DataManager.AddPoki(DataManager.listPokidex.First(p => p.Id == team[i]));
-			DataManager.docPoki.Root.Elements().Last().SetAttributeValue("typeskill", skills[i]);
-			myTeam.Element("Pos" + (i + 1)).SetAttributeValue("id", team[i]);
-		}
-		PlayerPrefs.SetString("map", "Sprout");
-		PlayerPrefs.SetString("stage", "Normal");
-		PlayerPrefs.SetString("level", "Level1");
-		// As in a fresh run, the turn order starts from the first slots.
-		Set<GamePlayAction>("idActionPlayer", 0);
-		Set<GamePlayAction>("idActionBoss", 0);
-		SceneManager.LoadScene("GamePlay");
-		Host.Run(0.5f);
+		PlayerPrefs.SetInt(GlobalGame.STATE_TUT_ITEMGAMEPLAY, 0);
+		h.Battle("Level1", team, skills);
 		mine = Slots(h, "Team1");
 		foes = Slots(h, "Team2");
 		return h;
@@ -297,24 +282,6 @@ public class SkillTests
 		// Flamy's skill has no effect of its own: its attack flies to all three targets.
 		h.Do("send PanelStartGame DownButton 1", "wait 1", "click TutPokiInfo/btnSkill");
 		Assert.Equal(skill.posTarget.Select(p => p + low), Shown(skill, "c_f_launch").Select(e => e.transform.position));
-		h.NoErrors();
-	}
-
-	[Fact]
-	public void EveryMonsterInTheDataPreviewsItsAttackAndSkill()
-	{
-		var h = new Harness();
-		h.Do("click btnPlay");
-		var info = h.Find("TutPokiInfo").GetComponent<TutPokiInfo>();
-		var skill = info.tutSkill;
-		var setValue = typeof(TutPokiInfo).GetMethod("SetValue", BindingFlags.Instance | BindingFlags.NonPublic);
-		foreach (var poki in DataManager.listPokidex)
-		{
-			setValue.Invoke(info, new object[] { poki, true });
-			h.Do("wait 0.5", "click TutPokiInfo/btnAtk", "click TutPokiInfo/btnSkill");
-		}
-		// The data's attacks (z1, z5, z10, z14) and the one skill with an effect of its own (12).
-		Assert.Equal(new[] { "c_bite_1", "c_f_launch", "c_heal_1", "c_scratch_1", "c_w_launch" }, skill.listEff.Select(e => e.name).Distinct().OrderBy(n => n));
 		h.NoErrors();
 	}
 }

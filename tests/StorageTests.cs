@@ -18,7 +18,7 @@ public class StorageTests
 	static Harness Play(int tutFossil, string[] pokis, params string[] fossils)
 	{
 		var h = new Harness();
-		h.Do("click btnPlay", "send ButtonStartGame OnMouseDown", "send ButtonStartGame OnMouseDrag", "send ButtonStartGame OnMouseUp");
+		h.NewGame(1);
 		foreach (var id in pokis)
 			DataManager.AddPoki(DataManager.listPokidex.First(p => p.Id == id));
 		foreach (var f in fossils)
