@@ -324,9 +324,8 @@ public class EffectManager : MonoBehaviour {
 
 	/// <summary>
 	/// Picks the opposing team, or the caster's own team when isMyTeam is set, according to
-	/// GamePlayManager.isPlayer. It then drops inactive units. The list returned is
-	/// GamePlayAction's own team list, not a copy, so the removal is seen by everything else that
-	/// reads it.
+	/// GamePlayManager.isPlayer. It then drops inactive units from a copy, so GamePlayAction's own
+	/// team list keeps its fallen for everything else that reads it.
 	/// </summary>
 	private System.Collections.Generic.List<TeamPos> GetListPosTarget(bool isMyTeam = false){
 		System.Collections.Generic.List<TeamPos> listPos;
@@ -347,6 +346,7 @@ public class EffectManager : MonoBehaviour {
 
 		}
 		
+		listPos = new System.Collections.Generic.List<TeamPos> (listPos);
 		// Walks backwards so that Remove doesn't shift entries the loop still has to visit.
 		for (int i = listPos.Count - 1; i >= 0; i--) {
 			if(!listPos[i].gameObject.activeSelf)listPos.Remove(listPos[i]);

@@ -65,6 +65,7 @@ public class GamePlayManager : MonoBehaviour {
 		isPlayer = true;
 		stateGame = StateGame.Play;
 		isBusy = true;
+		isSwap = false;
 		ListItem = new Item[setting.Width * setting.Height];
 		listBgItem = new SpriteRenderer[ListItem.Length];
 		for (int i = 0; i < setting.Height; i++) {
@@ -191,6 +192,9 @@ public class GamePlayManager : MonoBehaviour {
 		// At zero the turn passes to the other side and the timer restarts. Because of the
 		// decrement below, the next tick shows 14s.
 		if (timeCountDown <= 0) {
+			// A swap still moving settles first: it scores, or goes back and a later tick passes.
+			if (isSwap)
+				return;
 			CancelInvoke(nameof(ChangeColor));
 			txtCountDown.color = Color.white;
 			SetDefault();
@@ -283,7 +287,7 @@ public class GamePlayManager : MonoBehaviour {
 				LeanTween.moveLocal(selectSwap1.gameObject, pos1, speedSwap);
 				LeanTween.moveLocal(selectSwap2.gameObject, pos2, speedSwap).setOnComplete(() => {
 					selectSwap1 = selectSwap2 = null;
-					isBusy = false;
+					isBusy = isSwap = false;
 				});
 			}
 		});

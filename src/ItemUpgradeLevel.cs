@@ -67,6 +67,7 @@ public class ItemUpgradeLevel : MonoBehaviour
 				imgType.sprite = Resources.Load<Sprite> (path);
 
 				// Feed value is a quarter of ConvertLevelToExp(level), truncated, so 103 gives 25.
+				level = int.Parse (element.Attribute ("level").Value);
 				exp = DataManager.ConvertLevelToExp (level) / 4;
 
 				txtAtk.text = element.Attribute ("atk").Value + (element.Attribute ("bonusAtk").Value == "0" ? string.Empty : "+" + element.Attribute ("bonusAtk").Value);

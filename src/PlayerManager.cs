@@ -214,6 +214,7 @@ public class PlayerManager : MonoBehaviour
         if (nangluong < maxNangluong)
         {
             countTime = 180;
+            CancelInvoke("ExeTangNangLuong");
             InvokeRepeating("ExeTangNangLuong", 0f, 1f);
         }
         DataManager.docPlayerInfo.Save(GlobalGame.pathPlayerInfo);

@@ -145,6 +145,8 @@ public class PosMyTeam : MonoBehaviour
 
     public void EndDrag()
     {
+        if (!isCheck)
+            return;
         isDrag = false;
         GridMyTeam.Instance.imgDrag.enabled = false;
         Vector2 pos = GridMyTeam.Instance.imgDrag.transform.position;

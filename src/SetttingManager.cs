@@ -83,7 +83,7 @@ public class SetttingManager : MonoBehaviour {
 			PlayerManager.PlaySoundButton();
 			FB.LogOut();
 			// Logging out overwrites the saved player info with the bundled default.
-			docPlayerInfo = XDocument.Parse(Resources.Load<TextAsset>("Data/PlayerInfo").text); 
+			DataManager.docPlayerInfo = docPlayerInfo = XDocument.Parse(Resources.Load<TextAsset>("Data/PlayerInfo").text); 
 			docPlayerInfo.Save(GlobalGame.pathPlayerInfo);
 			btnLoginFB.gameObject.SetActive(true);
 			btnLogout.interactable = false;

@@ -111,6 +111,23 @@ public class BattleTests
 		h.NoErrors();
 	}
 
+	[Fact]
+	public void AClockRunningOutDuringASwapPassesTheTurnOnceTheSwapHasGoneBack()
+	{
+		var h = Battle(new Harness(), "Level1", "1flamy");
+		Line(h, 3);
+		var tiles = Board(h).ListItem.ToArray();
+		Until(() => h.Text("txtCountDown") == "01s");
+		// The swap starts just before the zero tick and goes back after it.
+		Host.Run(0.85f);
+		h.Do(Drag(h, 3, 4));
+		Assert.Equal(tiles, Board(h).ListItem);
+		Assert.True(IsPlayer);
+		h.Do("wait 1");
+		Assert.False(IsPlayer);
+		h.NoErrors();
+	}
+
 	[Theory]
 	[InlineData("1flamy", 146)]
 	[InlineData("1leafy", 170)]

@@ -193,19 +193,22 @@ public class MainTests
 	{
 		var first = NewGame();
 		var save = first.Save("PlayerInfo.xml");
-		save.Root.Element("Basic").SetAttributeValue("nangluong", 15);
+		save.Root.Element("Basic").SetAttributeValue("nangluong", 5);
 		save.Root.Element("Basic").SetAttributeValue("last_time", "");
 		save.Save(Path.Combine(first.dir, "PlayerInfo.xml"));
 		var h = new Harness(first.dir);
 		h.Do("click btnPlay");
 		var player = h.Find("PlayerManager").GetComponent<PlayerManager>();
 		// The first tick gives one and starts the countdown, shown 3 seconds in 10.
-		Assert.Equal(16, player.nangluong);
+		Assert.Equal(6, player.nangluong);
 		Assert.Equal("03:00", h.Text("txtNangLuong"));
 		h.Do("wait 2");
-		Assert.Equal("16/20", h.Text("txtNangLuong"));
+		Assert.Equal("6/20", h.Text("txtNangLuong"));
 		h.Do("wait 178");
-		Assert.Equal(17, player.nangluong);
+		Assert.Equal(7, player.nangluong);
+		// Energy bought below the cap restarts the countdown, at the same pace.
+		h.Do("click btnNangLuong", "click ItemShop(Clone)/btnBuy", "click PanelShop/btnExit", "wait 200");
+		Assert.Equal(18, player.nangluong);
 		h.NoErrors();
 
 		save = h.Save("PlayerInfo.xml");

@@ -90,6 +90,9 @@ public class MyTeamTests
 		// Onto an empty slot the monster moves; dragged down, the slot empties and frees it.
 		h.Do("drag Pos2 Pos3");
 		Assert.Equal(new[] { "", "Flamy" }, new[] { Slot(h, 2), Slot(h, 3) });
+		// An empty slot dragged changes nothing.
+		h.Do("drag Pos2 Pos1");
+		Assert.Equal(new[] { "Bubby", "", "Flamy" }, new[] { Slot(h, 1), Slot(h, 2), Slot(h, 3) });
 		h.Do("drag Pos3 GridMyTeam");
 		Assert.Equal(new[] { "", "", "0" }, new[] { Slot(h, 3), TeamId(3), State("1flamy") });
 		Assert.Equal("Flamy", h.Text("Info/txtName"));

@@ -284,4 +284,20 @@ public class SkillTests
 		Assert.Equal(skill.posTarget.Select(p => p + low), Shown(skill, "c_f_launch").Select(e => e.transform.position));
 		h.NoErrors();
 	}
+
+	[Fact]
+	public void AFallenAllyStaysInItsTeamForTheWinsExpAndRevival()
+	{
+		var h = Battle(out var mine, out var foes, 3, 1, 12);
+		// Flamy falls; Leafy's team heal then goes to the two standing.
+		Call(mine[1], "SetHP", -300, true);
+		Host.Run(4.5f);
+		Cast(mine[2]);
+		foreach (var foe in foes) Call(foe, "SetHP", -300, true);
+		Host.Run(4.5f);
+		// The win revives Flamy and gives each monster's save the level's exp.
+		Assert.True(mine[1].gameObject.activeSelf);
+		Assert.Equal(new[] { "40", "40", "40" }, team.Select(id => h.Save("Poki.xml").Root.Elements().Single(x => x.Attribute("id").Value == id).Attribute("exp").Value));
+		h.NoErrors();
+	}
 }

@@ -62,7 +62,7 @@ public class StartTests
 	{
 		var h = new Harness(fbUser: "42:Ann");
 		var logout = h.Find("btnLogout").GetComponent<Button>();
-		h.Do("click btnLoginFB");
+		h.Do("click btnLoginFB", "click btnCoin", "click ItemShop(Clone)/btnBuy", "click PanelShop/btnExit");
 		Assert.Equal("Ann", h.Text("goSetting/panel/txtName"));
 		Assert.True(logout.interactable);
 		Assert.False(h.Active("btnLoginFB"));
@@ -73,6 +73,9 @@ public class StartTests
 		Assert.True(XNode.DeepEquals(bundled, h.Save("PlayerInfo.xml")));
 		Assert.False(logout.interactable);
 		Assert.True(h.Active("btnLoginFB"));
+		// The next scene keeps the default player.
+		h.Do("click btnPlay");
+		Assert.Equal(new[] { "1000", "50" }, new[] { h.Basic.Attribute("coin").Value, h.Basic.Attribute("diamond").Value });
 		h.NoErrors();
 	}
 

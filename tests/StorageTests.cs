@@ -217,4 +217,17 @@ public class StorageTests
 		Assert.False(h.Active("TutStorageFossil"));
 		h.NoErrors();
 	}
+
+	[Fact]
+	public void AFedMonsterIsWorthAQuarterOfItsLevelsExp()
+	{
+		var h = Play(0, new[] { "1flamy" });
+		DataManager.docPoki.Root.Elements().Last().SetAttributeValue("level", 2);
+		h.Do("click btnStorage", "wait 1", "click btnUpgradeLevel", "wait 1");
+		var items = h.Find("GridUpgradeLevel/content").GetComponentsInChildren<ItemUpgradeLevel>();
+		Tap(h, items[0]);
+		Tap(h, items[1]);
+		Assert.Equal("+75", h.Text("UpgradeLevel/txtBonusExp"));
+		h.NoErrors();
+	}
 }
