@@ -217,4 +217,14 @@ public class StorageTests
 		Assert.False(h.Active("TutStorageFossil"));
 		h.NoErrors();
 	}
+
+	[Fact]
+	public void HoldingAMonsterInTheLevelGridOpensItsInfo()
+	{
+		var h = Play(-1, new string[0]);
+		h.Do("click btnStorage", "wait 1", "click btnUpgradeLevel", "wait 1", "send ItemUpgradeLevel(Clone) OnPointerDown", "wait 2");
+		Assert.Equal("Leafy", h.Text("TutPokiInfo/txtName"));
+		Assert.Equal(1f, h.Find("TutPokiInfo").transform.localScale.x);
+		h.NoErrors();
+	}
 }

@@ -52,7 +52,6 @@ public static partial class Scenes
 		tut.imgLand.gameObject.AddComponent<Button>();
 		tut.goHand = Build.Image("goHand", tut.transform).gameObject;
 
-		PokiInfoPanel(canvas);
 		Header(canvas);
 	}
 

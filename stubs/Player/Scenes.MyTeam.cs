@@ -61,7 +61,6 @@ public static partial class Scenes
 		manager.tutMyTeam = tut;
 
 		Header(canvas);
-		PokiInfoPanel(canvas);
 	}
 
 	/// <summary>A team slot: its button, picture, type, level and name, six stars, and its drag entries.</summary>

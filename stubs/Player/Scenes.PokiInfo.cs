@@ -1,4 +1,4 @@
-// The monster info panel (TutPokiInfo with its TutSkill preview) that Main and MyTeam carry.
+// The monster info panel (TutPokiInfo with its TutSkill preview) that the header carries.
 using UnityEngine;
 using UnityEngine.UI;
 

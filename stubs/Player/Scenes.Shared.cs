@@ -1,5 +1,5 @@
-// The header every scene carries (PlayerManager with its settings, shop, egg hatch, messages and
-// shadow), and the shop's item prefab.
+// The header every scene carries (PlayerManager with its settings, shop, egg hatch, monster info,
+// messages and shadow), and the shop's item prefab.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,7 +20,7 @@ public static partial class Scenes
 		});
 	}
 
-	/// <summary>The header bar under canvas: PlayerManager (its parent is canvas), then goSetting and TutMessage.</summary>
+	/// <summary>The header bar under canvas: PlayerManager (its parent is canvas), then goSetting, the info panel and TutMessage.</summary>
 	public static PlayerManager Header(Transform canvas)
 	{
 		var player = Build.Add<PlayerManager>("PlayerManager", canvas);
@@ -37,6 +37,7 @@ public static partial class Scenes
 		player.btnSetting = Build.Button("btnSetting", player.transform);
 		player.panelShop = Shop(player.transform);
 		player.goSetting = Setting(canvas);
+		PokiInfoPanel(canvas);
 
 		var message = Build.Add<TutMessage>("TutMessage", canvas);
 		message.goRoot = Build.Go("goRoot", message.transform);
