@@ -1,5 +1,5 @@
 // The player's typed commands, shared by the start and the tests: click, send, drag, key, wait,
-// show. After each one the frames run on for `settle` simulated seconds.
+// show. After each but wait and show the frames run on for `settle` simulated seconds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,6 +54,11 @@ public static class Commands
 			case "show":
 				var sb = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
 				foreach (var t in Snapshot().Where(p => p.Key != "scene")) sb.Append(t.Key + ": " + t.Value + "\n");
+				// In GamePlay, the board as the screen shows it: a line a row, top row first, each cell's tile type.
+				var board = UnityEngine.Object.FindObjectOfType<GamePlayManager>();
+				if (board != null)
+					for (int y = board.ListItem.Length / 7 - 1; y >= 0; y--)
+						sb.Append(string.Join(" ", board.ListItem.Skip(y * 7).Take(7).Select(i => i.type)) + "\n");
 				return sb.ToString();
 			default:
 				throw new ArgumentException("unknown command " + parts[0]);
@@ -67,13 +72,29 @@ public static class Commands
 		target.SendMessage(message, new UnityEngine.EventSystems.PointerEventData { position = at }, SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>A GameObject by name or by a path of names ending in it; an active one first.</summary>
+	/// <summary>
+	/// A GameObject by name or by a path of names ending in it; an active one first. NAME#N is the
+	/// N-th active match in hierarchy order (depth first, children in sibling order).
+	/// </summary>
 	public static GameObject Find(string name)
 	{
-		var found = Host.LiveObjects().Where(g => Path(g) == name || Path(g).EndsWith("/" + name))
-			.OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+		var at = name.Split('#');
+		var found = at.Length > 1
+			? Host.LiveObjects().Where(g => g.transform.parent == null).SelectMany(g => Hierarchy(g.transform))
+				.Where(g => g.activeInHierarchy && Matches(g, at[0])).ElementAtOrDefault(int.Parse(at[1]) - 1)
+			: Host.LiveObjects().Where(g => Matches(g, name)).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
 		if (found == null) throw new ArgumentException("no object " + name);
 		return found;
+	}
+
+	static bool Matches(GameObject g, string name)
+	{
+		return Path(g) == name || Path(g).EndsWith("/" + name);
+	}
+
+	static IEnumerable<GameObject> Hierarchy(Transform t)
+	{
+		return new[] { t.gameObject }.Concat(t.Cast<Transform>().SelectMany(Hierarchy));
 	}
 
 	public static string Path(GameObject g)
