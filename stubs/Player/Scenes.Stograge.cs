@@ -180,7 +180,6 @@ public static partial class Scenes
 	{
 		var content = (RectTransform)Build.Go(name, parent).transform;
 		var layout = content.gameObject.AddComponent<GridLayoutGroup>();
-		layout.constraint = GridLayoutConstraint.FixedColumnCount;
 		layout.constraintCount = 2;
 		return content;
 	}

@@ -59,7 +59,6 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public Vector2 offset;
 		internal virtual bool Holds(Vector2 p) { return false; }
 	}
 	public class BoxCollider2D : Collider2D
@@ -68,7 +67,7 @@ namespace UnityEngine
 		internal override bool Holds(Vector2 p)
 		{
 			var s = transform.lossyScale;
-			var c = (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
+			var c = (Vector2)transform.position;
 			return Math.Abs(p.x - c.x) <= Math.Abs(size.x * s.x) / 2f && Math.Abs(p.y - c.y) <= Math.Abs(size.y * s.y) / 2f;
 		}
 	}
@@ -105,11 +104,9 @@ namespace UnityEngine
 	/// <summary>Missing art: every sprite is blank, named after its path.</summary>
 	public class Sprite : Object
 	{
-		public Texture2D texture;
-		public Rect rect;
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, name = "created" };
+			return new Sprite { name = "created" };
 		}
 	}
 
@@ -219,18 +216,16 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip) { }
 	}
 
-	/// <summary>No clips exist: it keeps the state last asked for.</summary>
+	/// <summary>No clips exist: nothing plays.</summary>
 	public class Animator : Behaviour
 	{
-		public string state;
-		public void Play(string stateName) { state = stateName; }
+		public void Play(string stateName) { }
 	}
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Renderer : Component

@@ -97,14 +97,11 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public enum GridLayoutConstraint { FixedColumnCount }
-
 	/// <summary>Lays its active children out in rows of constraintCount cells, left to right, top down.</summary>
 	public class GridLayoutGroup : MonoBehaviour
 	{
 		public Vector2 cellSize = new Vector2(100, 100);
 		public Vector2 spacing;
-		public GridLayoutConstraint constraint;
 		public int constraintCount = 4;
 		void LateUpdate()
 		{
