@@ -148,6 +148,7 @@ public class MyTeamTests
 		// Shown outside the Pokidex, the monster counts as seen; its line of two locks the last slot.
 		Assert.Equal(Color.white, h.Find("TutPokiInfo").GetComponent<TutPokiInfo>().imgPokiStart.color);
 		Assert.False(h.Active("TutPokiInfo/btnPos3"));
+		Assert.False(h.Find("TutPokiInfo/btnPos3").GetComponent<UnityEngine.UI.Button>().interactable);
 		Assert.True(h.Find("TutPokiInfo/btnPos2").GetComponent<UnityEngine.UI.Button>().interactable);
 		h.NoErrors();
 	}

@@ -89,7 +89,8 @@ public static class Commands
 
 	static bool Matches(GameObject g, string name)
 	{
-		return Path(g) == name || Path(g).EndsWith("/" + name);
+		var path = Path(g);
+		return path == name || path.EndsWith("/" + name);
 	}
 
 	static IEnumerable<GameObject> Hierarchy(Transform t)
