@@ -876,7 +876,7 @@ public class GamePlayManager : MonoBehaviour {
 								break;
 							}
 						}
-						j += (countSort - 1) * rowTotal;
+						j += countSort - 1;
 					}
 				}
 			}

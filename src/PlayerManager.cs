@@ -89,13 +89,7 @@ public class PlayerManager : MonoBehaviour
         elementPlayer.Attribute("nangluong").SetValue(nangluong);
         elementPlayer.Document.Save(GlobalGame.pathPlayerInfo);
 
-        coin = int.Parse(elementPlayer.Attribute("coin").Value);
-        diamond = int.Parse(elementPlayer.Attribute("diamond").Value);      
-        exp = int.Parse(elementPlayer.Attribute("exp").Value);
-
-        txtCoin.text = coin + string.Empty;
-        txtDiamond.text = diamond + string.Empty;
-        txtNangLuong.text = nangluong + "/" + maxNangluong;
+        ReadBasic();
         // In build scene 0, the header and the settings panel are hidden by scaling them to zero.
         if (SceneManager.GetActiveScene().buildIndex == 0)
         {
@@ -158,6 +152,23 @@ public class PlayerManager : MonoBehaviour
         });
     }
 
+
+    /// <summary>
+    /// Shows the counts of the player file in memory. Logout calls it again after it resets the file.
+    /// </summary>
+    internal void ReadBasic()
+    {
+        elementPlayer = DataManager.docPlayerInfo.Root.Element("Basic");
+        nangluong = int.Parse(elementPlayer.Attribute("nangluong").Value);
+        maxNangluong = int.Parse(elementPlayer.Attribute("max_nangluong").Value);
+        coin = int.Parse(elementPlayer.Attribute("coin").Value);
+        diamond = int.Parse(elementPlayer.Attribute("diamond").Value);      
+        exp = int.Parse(elementPlayer.Attribute("exp").Value);
+
+        txtCoin.text = coin + string.Empty;
+        txtDiamond.text = diamond + string.Empty;
+        txtNangLuong.text = nangluong + "/" + maxNangluong;
+    }
 
     /// <summary>
     /// countTime counts seconds down, and 180 s gives one energy, the same rate as the offline

@@ -82,9 +82,10 @@ public class SetttingManager : MonoBehaviour {
 		btnLogout.onClick.AddListener(()=>{
 			PlayerManager.PlaySoundButton();
 			FB.LogOut();
-			// Logging out overwrites the saved player info with the bundled default.
+			// Logging out overwrites the saved player info with the bundled default, and the header shows it.
 			DataManager.docPlayerInfo = docPlayerInfo = XDocument.Parse(Resources.Load<TextAsset>("Data/PlayerInfo").text); 
 			docPlayerInfo.Save(GlobalGame.pathPlayerInfo);
+			PlayerManager.Instance.ReadBasic();
 			btnLoginFB.gameObject.SetActive(true);
 			btnLogout.interactable = false;
 			btnLogout.GetComponent<Image> ().sprite = spriteLogout2;

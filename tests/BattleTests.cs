@@ -222,12 +222,13 @@ public class BattleTests
 		foreach (var i in new[] { 0, 1, 2, 3 }) t[i] = 1;            // a row of four
 		foreach (var i in new[] { 10, 17, 24, 11, 12 }) t[i] = 2;    // an L: a column and a row of three sharing cell 10
 		foreach (var i in new[] { 6, 13, 20, 27 }) t[i] = 4;         // a column of four
+		foreach (var i in new[] { 38, 45, 52 }) t[i] = 5;            // a second column, further up the L's column
 		foreach (var i in new[] { 40, 41, 47 }) t[i] = 3;            // no line
 		var search = typeof(GamePlayManager).GetMethod("SearchType", BindingFlags.Instance | BindingFlags.NonPublic);
 		var args = new object[] { t };
 		search.Invoke(Board(h), args);
 		var marked = ((int[])args[0]).Select((v, i) => v == -1 ? i : -1).Where(i => i >= 0);
-		Assert.Equal(new[] { 0, 1, 2, 3, 6, 10, 11, 12, 13, 17, 20, 24, 27 }, marked);
+		Assert.Equal(new[] { 0, 1, 2, 3, 6, 10, 11, 12, 13, 17, 20, 24, 27, 38, 45, 52 }, marked);
 		h.NoErrors();
 	}
 

@@ -73,9 +73,13 @@ public class StartTests
 		Assert.True(XNode.DeepEquals(bundled, h.Save("PlayerInfo.xml")));
 		Assert.False(logout.interactable);
 		Assert.True(h.Active("btnLoginFB"));
-		// The next scene keeps the default player.
+		// The header shows the default player at once, and a purchase in the same scene adds to it.
+		Assert.Equal(new[] { "1000", "50" }, new[] { h.Text("PlayerManager/txtCoin"), h.Text("PlayerManager/txtDiamond") });
+		h.Do("click btnCoin", "click ItemShop(Clone)/btnBuy", "click PanelShop/btnExit");
+		Assert.Equal(new[] { "2000", "40" }, new[] { h.Basic.Attribute("coin").Value, h.Basic.Attribute("diamond").Value });
+		// The next scene keeps that player.
 		h.Do("click btnPlay");
-		Assert.Equal(new[] { "1000", "50" }, new[] { h.Basic.Attribute("coin").Value, h.Basic.Attribute("diamond").Value });
+		Assert.Equal("2000", h.Text("PlayerManager/txtCoin"));
 		h.NoErrors();
 	}
 
