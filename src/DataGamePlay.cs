@@ -445,34 +445,40 @@ public class DataGamePlay : MonoBehaviour {
     static XElement nextStage;
     /// <summary>
     /// On the last level of a stage, this opens the next world (id + 1) and the next difficulty:
-    /// Normal to Hard, Hard to Hell, Hell to the next world's Normal. A world with the next id must
-    /// exist or Single throws.
+    /// Normal to Hard, Hard to Hell, Hell to the next world's Normal. The last world has no next
+    /// world, so its Hell opens nothing more.
     /// </summary>
     internal static void SetStateSelectLevel(bool isNextLevel = false)
     {
         if (elementNextLevel == null)
         {
             var idNextStage = int.Parse(elementLevel.Parent.Parent.Attribute("id").Value) + 1;
-            var nextewWorld = docSelectLevel.Root.Elements().Where(x => x.Attribute("id").Value == idNextStage + string.Empty).Single();
-            nextewWorld.Attribute("state").SetValue("true");
-            nextewWorld.Element("Normal").Attribute("state").SetValue(1);
-            nextewWorld.Element("Normal").Element("Level1").Attribute("state").SetValue(1);
+            var nextewWorld = docSelectLevel.Root.Elements().Where(x => x.Attribute("id").Value == idNextStage + string.Empty).SingleOrDefault();
+            if (nextewWorld != null)
+            {
+                nextewWorld.Attribute("state").SetValue("true");
+                nextewWorld.Element("Normal").Attribute("state").SetValue(1);
+                nextewWorld.Element("Normal").Element("Level1").Attribute("state").SetValue(1);
+            }
             switch (elementLevel.Parent.Name.ToString())
             {
                 case "Normal": nextStage = elementLevel.Parent.Parent.Element("Hard"); break;
                 case "Hard": nextStage = elementLevel.Parent.Parent.Element("Hell"); break;
-                default: nextStage = nextewWorld.Element("Normal"); break;
+                default: nextStage = nextewWorld?.Element("Normal"); break;
             }
-            nextStage.Attribute("state").SetValue(1);
-            nextStage.Element("Level1").Attribute("state").SetValue(1);
-
-            // Shows the element name, for example "Open Hard".
-            TutMessage.Instance.ShowTut("Open " + nextStage.Name, false);
-            // Only stage and level are rewritten; the map key is left unchanged.
-            if (isNextLevel)
+            if (nextStage != null)
             {
-                PlayerPrefs.SetString("stage", nextStage.Name.ToString());
-                PlayerPrefs.SetString("level", "Level1");
+                nextStage.Attribute("state").SetValue(1);
+                nextStage.Element("Level1").Attribute("state").SetValue(1);
+
+                // Shows the element name, for example "Open Hard".
+                TutMessage.Instance.ShowTut("Open " + nextStage.Name, false);
+                // Only stage and level are rewritten; the map key is left unchanged.
+                if (isNextLevel)
+                {
+                    PlayerPrefs.SetString("stage", nextStage.Name.ToString());
+                    PlayerPrefs.SetString("level", "Level1");
+                }
             }
         }
         else

@@ -35,6 +35,12 @@ public class EffSkill : MonoBehaviour
             vtStart = new Vector3(5, 3.7f);
             vtEnd = new Vector3(1.5f, 3.7f);
         }
+        // A skill still showing is finished first, so its slot comes back and its effect fires.
+        if (IsInvoking("GetSkill"))
+        {
+            CancelInvoke("GetSkill");
+            GetSkill();
+        }
         teamPos = prTeamPos;
         typeSkill = prTypeSkill;
         content.SetActive(true);
@@ -53,7 +59,6 @@ public class EffSkill : MonoBehaviour
         var convert = prTeamPos.imgPoki.transform.localScale;
         // Mirrors the image horizontally for team 1 so it faces left.
         imgPoki.transform.localScale = new Vector3((prTeamPos.idTeam == 0 ? 1 : -1) * convert.x, convert.y, convert.z);
-        // Only one skill is tracked; a call within 2 s replaces teamPos and typeSkill.
         Invoke("GetSkill", 2f);
     }
     void GetSkill()

@@ -100,6 +100,7 @@ public class EffectManager : MonoBehaviour {
 					effStart.gameObject.SetActive(false);
 
 					effStart.transform.parent = transform;
+					effStart.name = posStart.atkNormal;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -119,7 +120,7 @@ public class EffectManager : MonoBehaviour {
 			eff = Instantiate(effStart.gameObject).GetComponent<EffectCtrl>();
 			eff.gameObject.SetActive(false);
 			eff.transform.parent = transform;
-			
+			eff.name = effStart.name;
 			ListEff.Add(eff);
 		}
 		eff.Init (posStart, posTarget, dame);
@@ -389,6 +390,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -543,6 +545,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -611,6 +614,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -668,6 +672,7 @@ public class EffectManager : MonoBehaviour {
 					effTangDame = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effTangDame.gameObject.SetActive(false);
 					effTangDame.transform.parent = transform;
+					effTangDame.name = strEffect;
 					ListEff.Add(effTangDame);
 				}else{
 					effTangDame = ListEff[i];
@@ -678,6 +683,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -736,7 +742,7 @@ public class EffectManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Lowers posTarget's BonusDame by the caster's Dame and sets a Turn2 count. When
+	/// Lowers posTarget's BonusDame by the caster's Dame and adds the caster's Turn to its Turn2. When
 	/// CheckTurnSkill brings that count to 0, BonusDame is cleared.
 	/// </summary>
 	internal void GiamDameMotThang() {
@@ -760,6 +766,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -775,7 +782,7 @@ public class EffectManager : MonoBehaviour {
 
 				effStart.SetBasic(posStart, posTarget);
                 effStart.txtValue.text = "-" + value + " %DAME";
-				posTarget.Turn2 = valueTurn;
+				posTarget.Turn2 += valueTurn;
 				posTarget.BonusDame -= value;
 				effStart.turn = valueTurn;
 				
@@ -825,6 +832,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -841,7 +849,7 @@ public class EffectManager : MonoBehaviour {
 					eff1.gameObject.SetActive (true);
 					eff1.transform.parent = listPos [0].goPoki.transform;
 					eff1.SetBasic (posStart, listPos [0]);
-					listPos[0].KhoaSkill += value;
+					listPos[0].KhoaSkill = value;
 					listPos[0].Turn2 += value;
 					eff1.isRound = false;
 					eff1.turn = value;
@@ -985,6 +993,7 @@ public class EffectManager : MonoBehaviour {
 					effChoang = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effChoang.gameObject.SetActive(false);
 					effChoang.transform.parent = transform;
+					effChoang.name = effectChoang;
 					ListEff.Add(effChoang);
 				}else{
 					effChoang = ListEff[i];
@@ -995,6 +1004,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -1182,6 +1192,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -1323,6 +1334,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -1360,7 +1372,7 @@ public class EffectManager : MonoBehaviour {
 			
 			eff.transform.position = posStart.transform.position + eff.posDelta;
 			Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
-			LeanTween.move(eff.gameObject, eff.effMove?posTarget1 : this.transform.position, 0.3f).setOnComplete(() => {
+			LeanTween.move(eff.gameObject, eff.effMove?posTarget1 : posStart.transform.position, 0.3f).setOnComplete(() => {
 				eff.SetBasic(posStart, posTarget);
 				posTarget.Turn2 += value;
 				eff.turn = value;
@@ -1411,6 +1423,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -1476,6 +1489,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -1650,6 +1664,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -1723,6 +1738,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -1783,6 +1799,7 @@ public class EffectManager : MonoBehaviour {
 					effKhoaSkill = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effKhoaSkill.gameObject.SetActive(false);
 					effKhoaSkill.transform.parent = transform;
+					effKhoaSkill.name = strEffKhoaSkill;
 					ListEff.Add(effKhoaSkill);
 				}else{
 					effKhoaSkill = ListEff[i];
@@ -1793,6 +1810,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -2054,6 +2072,7 @@ public class EffectManager : MonoBehaviour {
 					effHoiMau = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effHoiMau.gameObject.SetActive(false);
 					effHoiMau.transform.parent = transform;
+					effHoiMau.name = strEffHoiMau;
 					ListEff.Add(effHoiMau);
 				}else{
 					effHoiMau = ListEff[i];
@@ -2064,6 +2083,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];
@@ -2240,6 +2260,7 @@ public class EffectManager : MonoBehaviour {
 					effStart = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effStart.gameObject.SetActive(false);
 					effStart.transform.parent = transform;
+					effStart.name = posStart.skill;
 					ListEff.Add(effStart);
 				}else{
 					effStart = ListEff[i];

@@ -147,7 +147,7 @@ public class GamePlayAction : MonoBehaviour
 
   internal void GetPosAction()
   {
-    // Start from the member after the current one, and wrap to index 0 past the end of the team.
+    // Start from the member after the current one and go round the team to the next active one.
     int actionP = idActionPlayer + 1;
     int actionB = idActionBoss + 1;
     if (GamePlayManager.isPlayer)
@@ -155,8 +155,9 @@ public class GamePlayAction : MonoBehaviour
       if (actionP >= TeamPos1.Count)
         actionP = 0;
 
-      for (int i = actionP; i < TeamPos1.Count; i++)
+      for (int k = 0; k < TeamPos1.Count; k++)
       {
+        int i = (actionP + k) % TeamPos1.Count;
         if (TeamPos1[i].gameObject.activeSelf)
         {
           posAction = TeamPos1[i];
@@ -169,8 +170,9 @@ public class GamePlayAction : MonoBehaviour
       if (actionB >= TeamPos2.Count)
         actionB = 0;
 
-      for (int i = actionB; i < TeamPos2.Count; i++)
+      for (int k = 0; k < TeamPos2.Count; k++)
       {
+        int i = (actionB + k) % TeamPos2.Count;
         if (TeamPos2[i].gameObject.activeSelf)
         {
           posAction = TeamPos2[i];
@@ -232,11 +234,13 @@ public class GamePlayAction : MonoBehaviour
       if (idActionPlayer >= TeamPos1.Count)
         idActionPlayer = 0;
 
-      for (int i = idActionPlayer; i < TeamPos1.Count; i++)
+      for (int k = 0; k < TeamPos1.Count; k++)
       {
+        int i = (idActionPlayer + k) % TeamPos1.Count;
         if (TeamPos1[i].gameObject.activeSelf)
         {
           posAction = TeamPos1[i];
+          idActionPlayer = i;
           break;
         }
       }
@@ -250,11 +254,13 @@ public class GamePlayAction : MonoBehaviour
       if (idActionBoss >= TeamPos2.Count)
         idActionBoss = 0;
 
-      for (int i = idActionBoss; i < TeamPos2.Count; i++)
+      for (int k = 0; k < TeamPos2.Count; k++)
       {
+        int i = (idActionBoss + k) % TeamPos2.Count;
         if (TeamPos2[i].gameObject.activeSelf)
         {
           posAction = TeamPos2[i];
+          idActionBoss = i;
           break;
         }
       }

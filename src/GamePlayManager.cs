@@ -645,7 +645,7 @@ public class GamePlayManager : MonoBehaviour {
 						}
 						else if (item3.x == item2.x + 2 && item3.y == item2.y) {
 							Item swap2 = ListItem[item3.x - 1 + item3.y * setting.Width];
-							value = countItem(item1, item3, item2, swap2);
+							value = countItem(item1, item2, item3, swap2);
 							if (Swap.Count < value) {
 								Swap.Swap1 = item3;
 								Swap.Swap2 = swap2;

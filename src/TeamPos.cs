@@ -121,9 +121,10 @@ public class TeamPos : MonoBehaviour
         {
             Hp = info.Hp;
         }
-        else if (Hp <= 0 && gameObject.activeSelf)
+        else if (Hp <= 0 && Hp - value > 0 && gameObject.activeSelf)
         {
-            // ChangeStatePos is called here when death starts and again when the fade ends.
+            // ChangeStatePos is called here when death starts and again when the fade ends. A
+            // blow that lands while the unit fades starts neither again.
             GamePlayAction.Instance.ChangeStatePos();
             StartCoroutine(SetPokiDie());
         }

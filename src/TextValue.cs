@@ -42,7 +42,7 @@ public class TextValue : MonoBehaviour {
         Text txt = Instantiate(txtValue);
         TypeValue tp = new TypeValue();
         tp.txt = txt;
-        tp.type = prItem.type;
+        tp.type = type;
         tp.value = count;
         txt.transform.parent = transform;
         txt.text = "+" + count;

@@ -827,8 +827,8 @@ public class TutSkill : MonoBehaviour
 			EffectCtrl tmp2 = GetEffSkill(effCurrent.name);
 			tmp2.transform.parent = imgPokiStart.transform;
 			tmp2.transform.position = posStart + tmp2.posDelta;
-			tmp2.GetComponent<AudioSource>().Play();
 			tmp2.gameObject.SetActive(true);
+			tmp2.GetComponent<AudioSource>().Play();
 			tmp2.SetStopInfo();
 			LeanTween.move(tmp2.gameObject, posTarget[1]+tmp2.posDeltaEff, 0.3f);
 
