@@ -110,6 +110,13 @@ public class SkillTests
 		mine[1].Hp = 250;
 		Cast(mine[2]);
 		Assert.Equal(new[] { 160, 260, 300 }, Hp(mine));
+
+		// A second skill within 2 s of the first: the first is finished at once, and both slots come back.
+		Set<GamePlayAction>("posAction", bubby);
+		Call(bubby, "SetNo", 100);
+		Host.Run(1f);
+		Cast(mine[1]);
+		Assert.Equal(new[] { Vector3.one, Vector3.one }, new[] { bubby, mine[1] }.Select(m => m.transform.localScale));
 		h.NoErrors();
 	}
 
@@ -282,6 +289,35 @@ public class SkillTests
 		// Flamy's skill has no effect of its own: its attack flies to all three targets.
 		h.Do("send PanelStartGame DownButton 1", "wait 1", "click TutPokiInfo/btnSkill");
 		Assert.Equal(skill.posTarget.Select(p => p + low), Shown(skill, "c_f_launch").Select(e => e.transform.position));
+		h.NoErrors();
+	}
+
+	[Fact]
+	public void TurnsGoRoundTheStandingMembersAndALostTurnFindsTheLastOne()
+	{
+		var h = Battle(out var mine, out var foes, 6, 1, 12);
+		// Drippy falls, a second blow landing as it fades; then Flamy and Emby: Mossy is the last
+		// enemy standing.
+		Call(foes[2], "SetHP", -300, true);
+		Host.Run(0.5f);
+		Call(foes[2], "SetHP", -10, true);
+		Host.Run(4.5f);
+		foreach (var unit in new[] { mine[1], foes[1] }) Call(unit, "SetHP", -300, true);
+		Host.Run(4.5f);
+		// Bubby's MatLuotMotThang costs Mossy its next turn: the turn comes back at once.
+		Cast(mine[0]);
+		EndTurn();
+		Assert.True((bool)Get<GamePlayManager>("isPlayer"));
+		Assert.Equal(1, foes[0].Turn2);
+		var acting = new System.Collections.Generic.List<TeamPos>();
+		for (int i = 0; i < 6; i++)
+		{
+			acting.Add((TeamPos)Get<GamePlayAction>("posAction"));
+			EndTurn();
+		}
+		// Mossy spends its last lost turn; then Leafy and Bubby take turns, none acting twice running,
+		// in the order that one fall of Drippy's left.
+		Assert.Equal(new[] { mine[2], mine[0], foes[0], mine[2], foes[0], mine[0] }, acting);
 		h.NoErrors();
 	}
 
