@@ -64,10 +64,10 @@ public class PlayerManager : MonoBehaviour
         nangluong = int.Parse(elementPlayer.Attribute("nangluong").Value);
 
         string last_time = elementPlayer.Attribute("last_time").Value;
+        maxNangluong = int.Parse(elementPlayer.Attribute("max_nangluong").Value);
 
-        // Offline refill. The cap here is the inspector value of maxNangluong, because the file
-        // value is read only further down. last_time is then set to now, so the next load counts
-        // only the time since this one.
+        // Offline refill, up to the saved maximum. last_time is then set to now, so the next load
+        // counts only the time since this one.
         if (last_time != string.Empty && nangluong < maxNangluong)
         {
             // The stored string is parsed with the current culture, the same culture
@@ -85,7 +85,6 @@ public class PlayerManager : MonoBehaviour
         }
         elementPlayer.Attribute("last_time").SetValue(DateTime.UtcNow.ToString());
 
-        maxNangluong = int.Parse(elementPlayer.Attribute("max_nangluong").Value);
         elementPlayer.Attribute("nangluong").SetValue(nangluong);
         elementPlayer.Document.Save(GlobalGame.pathPlayerInfo);
 

@@ -224,6 +224,11 @@ public class MainTests
 		DataManager.docPlayerInfo.Root.Element("Basic").SetAttributeValue("last_time", DateTime.UtcNow.AddMinutes(-90).ToString());
 		h.Do("click btnBack");
 		Assert.Equal("20", h.Basic.Attribute("nangluong").Value);
+		// A saved cap above the header's own refills up to the saved one.
+		DataManager.docPlayerInfo.Root.Element("Basic").SetAttributeValue("max_nangluong", 30);
+		DataManager.docPlayerInfo.Root.Element("Basic").SetAttributeValue("last_time", DateTime.UtcNow.AddMinutes(-90).ToString());
+		h.Do("click btnBack");
+		Assert.Equal("30", h.Basic.Attribute("nangluong").Value);
 		h.NoErrors();
 	}
 
