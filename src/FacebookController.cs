@@ -12,7 +12,7 @@ using System.IO;
 public class FacebookController : MonoBehaviour
 {
 	public string APILink = "http://api.dranevex.example/service/game/YOUR_GAME_KEY";
-	private string appLink = string.Empty;
+	public string appLink = string.Empty;
 	private string title = string.Empty;
 	private string content = string.Empty;
 	public Image imgAvatar;
@@ -33,7 +33,7 @@ public class FacebookController : MonoBehaviour
 	/// </summary>
 	public void ShareLink(){
 		if (FB.IsLoggedIn) {
-			FB.ShareLink (new System.Uri (appLink, System.UriKind.Absolute), title, content, null, delegate(IShareResult result) {
+			FB.ShareLink (appLink == string.Empty ? null : new System.Uri (appLink, System.UriKind.Absolute), title, content, null, delegate(IShareResult result) {
 				if (result.Cancelled) {
 					Debug.Log ("User cancel share link");
 				} else {

@@ -66,6 +66,8 @@ public class StartTests
 		Assert.Equal("Ann", h.Text("goSetting/panel/txtName"));
 		Assert.True(logout.interactable);
 		Assert.False(h.Active("btnLoginFB"));
+		// Signed in, the share of the game's link goes out (no error) though no link is set.
+		h.Do("send goSetting ShareLink");
 		// The first run stamped last_time, so the save differs from the bundled one until logout.
 		var bundled = XDocument.Parse(Resources.Load<TextAsset>("Data/PlayerInfo").text);
 		Assert.False(XNode.DeepEquals(bundled, h.Save("PlayerInfo.xml")));
