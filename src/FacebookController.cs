@@ -100,6 +100,7 @@ public class FacebookController : MonoBehaviour
 		texture.ReadPixels (new Rect (0, 0, Screen.width, Screen.height), 0, 0);
 		texture.Apply ();
 		SaveScreenShot ("myScreenShot",texture);
+		Destroy (texture);
 	}
 
 	private void SaveScreenShot(string nameScreenShot,Texture2D texture){

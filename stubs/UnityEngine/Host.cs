@@ -171,7 +171,9 @@ namespace UnityEngine
 			var go = o as GameObject;
 			if (go == null)
 			{
-				var c = (Component)o;
+				var c = o as Component;
+				// An asset such as a texture is only marked destroyed.
+				if (c == null) { o.destroyed = true; return; }
 				if (c is MonoBehaviour b && b.isActiveAndEnabled) Disable(b);
 				if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy", null);
 				c.destroyed = true;
