@@ -150,6 +150,8 @@ public class FacebookController : MonoBehaviour
 		// The picture request needs the id, so it is nested in this callback. SetLogin and hiding
 		// the settings run only after the picture arrives.
 		FB.API ("/me?fields=id,name", HttpMethod.GET, delegate(IGraphResult result) {
+			if (!string.IsNullOrEmpty (result.Error))
+				return;
 			var responseObject = Json.Deserialize (result.RawResult) as Dictionary<string, object>;
 			string name = responseObject["name"].ToString();
 			string id = responseObject["id"].ToString();

@@ -1,8 +1,8 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity and its Facebook.MiniJSON): a plain
 // sign-in with no network. The user it signs in comes from the environment variable FB_USER as
 // "id:name" (e.g. "42:Ann"); with no FB_USER the login is cancelled. As with the real SDK, the
-// callbacks run later, on a following frame. Sharing answers Cancelled. MiniJSON's Json is handed
-// on to System.Text.Json.
+// callbacks run later, on a following frame. Sharing answers Cancelled. No result carries an Error.
+// MiniJSON's Json is handed on to System.Text.Json.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -22,6 +22,7 @@ namespace Facebook.Unity
 	public interface IResult
 	{
 		bool Cancelled { get; }
+		string Error { get; }
 		string RawResult { get; }
 	}
 
@@ -37,6 +38,7 @@ namespace Facebook.Unity
 	class Result : ILoginResult, IShareResult, IGraphResult
 	{
 		public bool Cancelled { get; set; }
+		public string Error { get; set; }
 		public string RawResult { get; set; }
 		public Texture2D Texture { get; set; }
 	}
