@@ -73,6 +73,7 @@ public class GridPokidex : MonoBehaviour
     {
         idBtn = prIdBtn;
         isDown = true;
+        CancelInvoke("ShowInfo");
         Invoke("ShowInfo",GlobalGame.timeShowPokiInfo);
     }
 
@@ -148,10 +149,12 @@ public class GridPokidex : MonoBehaviour
                 itemPoki.path = info.Path;
             }
 
-            itemPoki.GetComponent<Button>().onClick.AddListener(() => {
-                PanelPokidex.PlaySoundButton();
-                SetItemSelect(itemPoki);
-            });
+            // A reused cell keeps the listener of its first build.
+            if (!isLoaded)
+                itemPoki.GetComponent<Button>().onClick.AddListener(() => {
+                    PanelPokidex.PlaySoundButton();
+                    SetItemSelect(itemPoki);
+                });
             index++;
         }
 

@@ -82,6 +82,7 @@ public class PanelStartGame : MonoBehaviour
         isDown = true;
         // This is a long press: ShowInfo opens the info only if the button is still held after
         // timeShowPokiInfo seconds.
+        CancelInvoke("ShowInfo");
         Invoke("ShowInfo", GlobalGame.timeShowPokiInfo);
     }
 
