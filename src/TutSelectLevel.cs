@@ -37,7 +37,7 @@ public class TutSelectLevel : MonoBehaviour
             btnSkip.transform.parent.transform.SetAsLastSibling();
             txtTut.text = DataManager.docTut.Root.Element("SelectLevel").Element("Introduce").Value;
             txtSelect.text = DataManager.docTut.Root.Element("SelectLevel").Element("Level").Value;
-            txtTut.text = DataManager.docTut.Root.Element("SelectLevel").Element("InfoBoss").Value;
+            txtInfo.text = DataManager.docTut.Root.Element("SelectLevel").Element("InfoBoss").Value;
         }
 
         btnSelect.onClick.AddListener(() =>
