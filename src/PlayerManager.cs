@@ -209,7 +209,8 @@ public class PlayerManager : MonoBehaviour
 
     /// <summary>
     /// Refuses only a negative result and has no upper cap, so adding energy can go past the
-    /// maximum. The file is saved on every change.
+    /// maximum. The file is saved on every change, with last_time set to now: the ticks have
+    /// counted the time until now, so the next load must not count it again.
     /// </summary>
     internal bool ChangeNangLuong(int prValue)
     {
@@ -220,6 +221,7 @@ public class PlayerManager : MonoBehaviour
         }
         this.nangluong += prValue;
         DataManager.docPlayerInfo.Root.Element("Basic").Attribute("nangluong").SetValue(nangluong);
+        DataManager.docPlayerInfo.Root.Element("Basic").Attribute("last_time").SetValue(DateTime.UtcNow.ToString());
         txtNangLuong.text = nangluong + "/" + maxNangluong;
         if (nangluong < maxNangluong)
         {

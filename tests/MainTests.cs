@@ -229,6 +229,12 @@ public class MainTests
 		DataManager.docPlayerInfo.Root.Element("Basic").SetAttributeValue("last_time", DateTime.UtcNow.AddMinutes(-90).ToString());
 		h.Do("click btnBack");
 		Assert.Equal("30", h.Basic.Attribute("nangluong").Value);
+		// Six minutes in a scene tick in two, a spend saves them, and the next load adds nothing for that time.
+		DataManager.docPlayerInfo.Root.Element("Basic").SetAttributeValue("nangluong", 5);
+		h.Do("click btnBack");
+		DataManager.docPlayerInfo.Root.Element("Basic").SetAttributeValue("last_time", DateTime.UtcNow.AddMinutes(-6).ToString());
+		h.Do("wait 300", "send PlayerManager ChangeNangLuong -1", "click btnBack");
+		Assert.Equal("6", h.Basic.Attribute("nangluong").Value);
 		h.NoErrors();
 	}
 
