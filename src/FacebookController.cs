@@ -12,7 +12,7 @@ using System.IO;
 public class FacebookController : MonoBehaviour
 {
 	public string APILink = "http://api.dranevex.example/service/game/YOUR_GAME_KEY";
-	private string appLink = string.Empty;
+	public string appLink = string.Empty;
 	private string title = string.Empty;
 	private string content = string.Empty;
 	public Image imgAvatar;
@@ -33,7 +33,7 @@ public class FacebookController : MonoBehaviour
 	/// </summary>
 	public void ShareLink(){
 		if (FB.IsLoggedIn) {
-			FB.ShareLink (new System.Uri (appLink, System.UriKind.Absolute), title, content, null, delegate(IShareResult result) {
+			FB.ShareLink (appLink == string.Empty ? null : new System.Uri (appLink, System.UriKind.Absolute), title, content, null, delegate(IShareResult result) {
 				if (result.Cancelled) {
 					Debug.Log ("User cancel share link");
 				} else {
@@ -100,6 +100,7 @@ public class FacebookController : MonoBehaviour
 		texture.ReadPixels (new Rect (0, 0, Screen.width, Screen.height), 0, 0);
 		texture.Apply ();
 		SaveScreenShot ("myScreenShot",texture);
+		Destroy (texture);
 	}
 
 	private void SaveScreenShot(string nameScreenShot,Texture2D texture){
@@ -149,6 +150,8 @@ public class FacebookController : MonoBehaviour
 		// The picture request needs the id, so it is nested in this callback. SetLogin and hiding
 		// the settings run only after the picture arrives.
 		FB.API ("/me?fields=id,name", HttpMethod.GET, delegate(IGraphResult result) {
+			if (!string.IsNullOrEmpty (result.Error))
+				return;
 			var responseObject = Json.Deserialize (result.RawResult) as Dictionary<string, object>;
 			string name = responseObject["name"].ToString();
 			string id = responseObject["id"].ToString();

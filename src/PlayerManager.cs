@@ -64,10 +64,10 @@ public class PlayerManager : MonoBehaviour
         nangluong = int.Parse(elementPlayer.Attribute("nangluong").Value);
 
         string last_time = elementPlayer.Attribute("last_time").Value;
+        maxNangluong = int.Parse(elementPlayer.Attribute("max_nangluong").Value);
 
-        // Offline refill. The cap here is the inspector value of maxNangluong, because the file
-        // value is read only further down. last_time is then set to now, so the next load counts
-        // only the time since this one.
+        // Offline refill, up to the saved maximum. last_time is then set to now, so the next load
+        // counts only the time since this one.
         if (last_time != string.Empty && nangluong < maxNangluong)
         {
             // The stored string is parsed with the current culture, the same culture
@@ -85,7 +85,6 @@ public class PlayerManager : MonoBehaviour
         }
         elementPlayer.Attribute("last_time").SetValue(DateTime.UtcNow.ToString());
 
-        maxNangluong = int.Parse(elementPlayer.Attribute("max_nangluong").Value);
         elementPlayer.Attribute("nangluong").SetValue(nangluong);
         elementPlayer.Document.Save(GlobalGame.pathPlayerInfo);
 
@@ -210,7 +209,8 @@ public class PlayerManager : MonoBehaviour
 
     /// <summary>
     /// Refuses only a negative result and has no upper cap, so adding energy can go past the
-    /// maximum. The file is saved on every change.
+    /// maximum. The file is saved on every change, with last_time set to now: the ticks have
+    /// counted the time until now, so the next load must not count it again.
     /// </summary>
     internal bool ChangeNangLuong(int prValue)
     {
@@ -221,6 +221,7 @@ public class PlayerManager : MonoBehaviour
         }
         this.nangluong += prValue;
         DataManager.docPlayerInfo.Root.Element("Basic").Attribute("nangluong").SetValue(nangluong);
+        DataManager.docPlayerInfo.Root.Element("Basic").Attribute("last_time").SetValue(DateTime.UtcNow.ToString());
         txtNangLuong.text = nangluong + "/" + maxNangluong;
         if (nangluong < maxNangluong)
         {
