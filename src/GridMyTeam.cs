@@ -217,7 +217,7 @@ public class GridMyTeam : MonoBehaviour
                 break;
         }
 
-        max = list.Count;
+        max = content.GetComponentsInChildren<ItemMyTeam>().Length;
         content.sizeDelta = new Vector2(content.sizeDelta.x, (max / 2 + 1) * 105);
     }
 

@@ -123,7 +123,11 @@ public class MyTeamTests
 		var h = Team("1flamy", "1bubby", "1mossy");
 		h.Do("click btnLeaf");
 		Assert.Equal(new[] { "1leafy", "1mossy" }, Grid(h));
-		h.Do("click btnAll", "click btnHp");
+		// The scroll area holds the shown rows of two, and a spare one.
+		Assert.Equal(210f, h.Find("content").GetComponent<RectTransform>().sizeDelta.y);
+		h.Do("click btnAll");
+		Assert.Equal(315f, h.Find("content").GetComponent<RectTransform>().sizeDelta.y);
+		h.Do("click btnHp");
 		Assert.Equal(new[] { "1bubby", "1leafy", "1flamy", "1mossy" }, Grid(h));
 		h.Do("click btnHp");
 		Assert.Equal(new[] { "1mossy", "1flamy", "1leafy", "1bubby" }, Grid(h));
