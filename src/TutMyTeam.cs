@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Team-screen overlay driven by STATE_TUT_MYTEAM. -1 hides it, 0 shows the position-select step,
-/// and NextStep moves the state to 1.
+/// NextStep moves the state to 1 and Skip sets -1.
 /// </summary>
 public class TutMyTeam : MonoBehaviour {
     public Text txtTut;
@@ -53,6 +53,7 @@ public class TutMyTeam : MonoBehaviour {
             MyTeamManager.Instance.Grid.transform.SetSiblingIndex(GridMyTeam.idSib);
             MyTeamManager.Instance.transform.SetSiblingIndex(MyTeamManager.idSib);
             PlayerManager.Instance.btnBack.gameObject.SetActive(true);
+            PlayerPrefs.SetInt(GlobalGame.STATE_TUT_MYTEAM, -1);
             this.gameObject.SetActive(false);
         });
 

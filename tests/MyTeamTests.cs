@@ -58,6 +58,19 @@ public class MyTeamTests
 	}
 
 	[Fact]
+	public void SkippingTheTutorialEndsItForLaterVisitsToo()
+	{
+		var h = new Harness();
+		h.NewGame(1);
+		h.Do("click btnMyTeam", "wait 1", "click btnSkip");
+		h = new Harness(h.dir);
+		h.Do("click btnPlay", "click btnMyTeam", "wait 1");
+		Assert.False(h.Active("txtTut"));
+		Assert.True(h.Active("btnBack"));
+		h.NoErrors();
+	}
+
+	[Fact]
 	public void TheGridListsEveryOwnedMonsterAndTheSavedTeamFillsItsSlots()
 	{
 		var h = Team("1flamy", "1bubby");
