@@ -276,8 +276,10 @@ public class PosMyTeam : MonoBehaviour
         }
 
 
-        // If the selected creature is already in a slot, the click empties this slot and frees its
-        // occupant instead of placing anything.
+        // With nothing selected there is nothing to place. If the selected creature is already in a
+        // slot, the click empties this slot and frees its occupant instead of placing anything.
+        if (item == null)
+            return;
         if (item.isDisable)
         {
             for (int i = 0; i < 6; i++)

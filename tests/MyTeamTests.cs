@@ -71,6 +71,15 @@ public class MyTeamTests
 	}
 
 	[Fact]
+	public void WithNoMonsterOwnedTheSceneOpensAndASlotTapPlacesNothing()
+	{
+		var h = new Harness();
+		h.Do("click btnPlay", "click btnMyTeam", "wait 1", "click Pos1");
+		Assert.Equal(new[] { "", "" }, new[] { Slot(h, 1), TeamId(1) });
+		h.NoErrors();
+	}
+
+	[Fact]
 	public void TheGridListsEveryOwnedMonsterAndTheSavedTeamFillsItsSlots()
 	{
 		var h = Team("1flamy", "1bubby");
