@@ -87,9 +87,9 @@ public class GridMyTeam : MonoBehaviour
         // high. An even count also adds a row: 4 gives 3 rows.
         content.sizeDelta = new Vector2(content.sizeDelta.x, (id / 2 + 1) * 105);
 
-        if (MyTeamManager.Instance.tutMyTeam.gameObject.activeSelf)
+        if (MyTeamManager.Instance.tutMyTeam.gameObject.activeSelf && id > 0)
         {
-            // GetChild(0) needs at least one item in content.
+            // The hand points at the first item; with no monster owned there is none.
             MyTeamManager.Instance.tutMyTeam.SetHand(content.GetChild(0));
         }
     }

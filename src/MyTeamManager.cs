@@ -41,9 +41,8 @@ public class MyTeamManager : MonoBehaviour
         elementMyTeam = DataManager.docPlayerInfo.Root.Element("MyTeam");
         Info.SetActive(false);
         Grid.SendMessage("Init", SendMessageOptions.DontRequireReceiver);
-        // With no slot filled, the first grid child is selected. The grid must then hold at least
-        // one item, or GetChild(0) throws.
-        if (!Pos1.isCheck && !Pos2.isCheck && !Pos3.isCheck)
+        // With no slot filled, the first grid child is selected, if the grid holds any.
+        if (!Pos1.isCheck && !Pos2.isCheck && !Pos3.isCheck && GridMyTeam.Instance.content.childCount > 0)
             ClickItem(GridMyTeam.Instance.content.GetChild(0).GetComponent<ItemMyTeam>());
 
         // The highest filled slot wins and replaces any selection made just above.
