@@ -109,8 +109,8 @@ public class ItemUpgradeLevel : MonoBehaviour
 				}
 			}
 		}
-				element.Remove ();
 				DataManager.docPoki = element.Document;
+				element.Remove ();
 
 				gameObject.SetActive (false);
 
