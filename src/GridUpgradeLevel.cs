@@ -44,11 +44,12 @@ public class GridUpgradeLevel : MonoBehaviour
         foreach (XElement elm in root.Elements("Poki"))
         {
             GameObject item;
-            // Existing children are reused in order, new ones are made only for extra entries, and
-            // leftovers are hidden.
+            // Existing children are reused in order (shown again, as a filter or an earlier Init may
+            // have hidden them), new ones are made only for extra entries, and leftovers are hidden.
             if (n < count)
             {
                 item = content.GetChild(n).gameObject;
+                item.SetActive(true);
             }
             else
             {
