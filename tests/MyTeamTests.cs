@@ -58,6 +58,28 @@ public class MyTeamTests
 	}
 
 	[Fact]
+	public void SkippingTheTutorialEndsItForLaterVisitsToo()
+	{
+		var h = new Harness();
+		h.NewGame(1);
+		h.Do("click btnMyTeam", "wait 1", "click btnSkip");
+		h = new Harness(h.dir);
+		h.Do("click btnPlay", "click btnMyTeam", "wait 1");
+		Assert.False(h.Active("txtTut"));
+		Assert.True(h.Active("btnBack"));
+		h.NoErrors();
+	}
+
+	[Fact]
+	public void WithNoMonsterOwnedTheSceneOpensAndASlotTapPlacesNothing()
+	{
+		var h = new Harness();
+		h.Do("click btnPlay", "click btnMyTeam", "wait 1", "click Pos1");
+		Assert.Equal(new[] { "", "" }, new[] { Slot(h, 1), TeamId(1) });
+		h.NoErrors();
+	}
+
+	[Fact]
 	public void TheGridListsEveryOwnedMonsterAndTheSavedTeamFillsItsSlots()
 	{
 		var h = Team("1flamy", "1bubby");
@@ -123,7 +145,11 @@ public class MyTeamTests
 		var h = Team("1flamy", "1bubby", "1mossy");
 		h.Do("click btnLeaf");
 		Assert.Equal(new[] { "1leafy", "1mossy" }, Grid(h));
-		h.Do("click btnAll", "click btnHp");
+		// The scroll area holds the shown rows of two, and a spare one.
+		Assert.Equal(210f, h.Find("content").GetComponent<RectTransform>().sizeDelta.y);
+		h.Do("click btnAll");
+		Assert.Equal(315f, h.Find("content").GetComponent<RectTransform>().sizeDelta.y);
+		h.Do("click btnHp");
 		Assert.Equal(new[] { "1bubby", "1leafy", "1flamy", "1mossy" }, Grid(h));
 		h.Do("click btnHp");
 		Assert.Equal(new[] { "1mossy", "1flamy", "1leafy", "1bubby" }, Grid(h));
