@@ -12,7 +12,7 @@ using System.IO;
 public class FacebookController : MonoBehaviour
 {
 	public string APILink = "http://api.dranevex.example/service/game/YOUR_GAME_KEY";
-	public string appLink = string.Empty;
+	private string appLink = string.Empty;
 	private string title = string.Empty;
 	private string content = string.Empty;
 	public Image imgAvatar;
