@@ -343,6 +343,13 @@ public class BattleTests
 			save.Element("Sprout").Element("Hard").Element("Level1").Attribute("state").Value,
 			save.Element("Volcano").Attribute("state").Value, save.Element("Volcano").Element("Normal").Attribute("state").Value });
 		Assert.Equal(new[] { "Hard", "Level1" }, new[] { PlayerPrefs.GetString("stage"), PlayerPrefs.GetString("level") });
+
+		// The last world has no world after it: its last Normal level opens its Hard alone.
+		PlayerPrefs.SetString("map", "Volcano");
+		Win(h, "Level3");
+		h.Do("click btnNextLevel");
+		Assert.Equal("SelectLevel", h.Scene);
+		Assert.Equal("1", h.Save("SelectLevel.xml").Root.Element("Volcano").Element("Hard").Attribute("state").Value);
 		h.NoErrors();
 	}
 
