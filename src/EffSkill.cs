@@ -15,7 +15,6 @@ public class EffSkill : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Instance = null;
         Instance = this;
         content.SetActive(false);
     }

@@ -24,7 +24,6 @@ public class EffectManager : MonoBehaviour {
 	public GameObject background;
 
 	void Awake(){
-		Instance = null;
 		Instance = this;
 
 		InitEff();
