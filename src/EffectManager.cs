@@ -42,7 +42,7 @@ public class EffectManager : MonoBehaviour {
 		}
 		// Loads from Resources/Prefabs/Particles. A name with no prefab there makes Resources.Load
 		// return null, and Instantiate then throws.
-		GameObject eff = Instantiate(Resources.Load<GameObject>("Prefabs/Particles/"+prSkill)) as GameObject;
+		GameObject eff = Instantiate(Resources.Load<GameObject>("Prefabs/Particles/"+prSkill));
 		// The copy is kept inactive, since inactive is what marks it free for LoadEff and the
 		// other lookups.
 		eff.SetActive(false);
@@ -297,7 +297,7 @@ public class EffectManager : MonoBehaviour {
 	/// Integer division truncates. buffHp 30 of hp 1000 gives 300, and buffHp 1 of hp 150 gives 1.
 	/// </summary>
 	private int getHp(int buffHp, int hp){
-		return (int)(buffHp*hp/100);
+		return buffHp*hp/100;
 	}
 
 
@@ -2061,7 +2061,7 @@ public class EffectManager : MonoBehaviour {
 		
 		// A quarter of the caster's base Hp, without BonusHP, in integer arithmetic. Hp 1000 gives
 		// 250, and Hp 3 gives 0.
-		int valueHoiMau = (int)posStart.info.Hp * 25/100; 
+		int valueHoiMau = posStart.info.Hp * 25/100; 
 
 		posStart.BonusDame = 0;
 		
