@@ -1830,7 +1830,7 @@ public class EffectManager : MonoBehaviour {
 				EffectCtrl eff1 = LoadEff (effStart.name);
 				// Range(0, 2) yields 0 or 1, an even chance. Here the roll happens at cast time;
 				// the projectile branch rolls inside the callback.
-				bool isLock1 = Random.Range(0,2)==1?true:false;
+				bool isLock1 = Random.Range(0,2)==1;
 				eff1.transform.position = listPos [0].transform.position + eff1.posDelta;
 				LeanTween.move (posStart.goPoki, listPos [0].dPos, 0.2f).setOnComplete (() => {
 					eff1.gameObject.SetActive (true);
@@ -1864,8 +1864,8 @@ public class EffectManager : MonoBehaviour {
 			case 2:
 				EffectCtrl eff2 = LoadEff (effStart.name);
 				EffectCtrl eff3 = new EffectCtrl();
-				bool isLock2 = Random.Range(0,2)==1?true:false;
-				bool isLock3 = Random.Range(0,2)==1?true:false;
+				bool isLock2 = Random.Range(0,2)==1;
+				bool isLock3 = Random.Range(0,2)==1;
 				eff2.transform.position = listPos [0].transform.position + eff2.posDelta;
 				LeanTween.move (posStart.goPoki, listPos [0].dPos, 0.2f).setOnComplete (() => {
 					eff2.gameObject.SetActive (true);
@@ -1922,9 +1922,9 @@ public class EffectManager : MonoBehaviour {
 				EffectCtrl eff4 = LoadEff(effStart.name);
 				EffectCtrl eff5 = new EffectCtrl();
 				EffectCtrl eff6 = new EffectCtrl();
-				bool isLock4 = Random.Range(0,2)==1?true:false;
-				bool isLock5 = Random.Range(0,2)==1?true:false;
-				bool isLock6 = Random.Range(0,2)==1?true:false;
+				bool isLock4 = Random.Range(0,2)==1;
+				bool isLock5 = Random.Range(0,2)==1;
+				bool isLock6 = Random.Range(0,2)==1;
 				eff4.transform.position = listPos [0].transform.position + eff4.posDelta;
 				LeanTween.move (posStart.goPoki, listPos [0].dPos, 0.2f).setOnComplete (() => {
 					eff4.gameObject.SetActive (true);
@@ -2021,7 +2021,7 @@ public class EffectManager : MonoBehaviour {
 					posTarget.SetHP(-dame, true);
 					eff.CheckStop(true, true);
 					
-					bool isLock = Random.Range(0,2)==1?true:false;
+					bool isLock = Random.Range(0,2)==1;
 					
 					if(isLock){
 						EffectCtrl effLock = LoadEff(strEffKhoaSkill);
