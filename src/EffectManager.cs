@@ -976,7 +976,7 @@ public class EffectManager : MonoBehaviour {
 		EffectCtrl effChoang = new EffectCtrl ();
 
 		// Entry 8 of SkillValue. InitSkill must keep it at that key.
-		string effectChoang = SkillValue [8] as string;
+		string strEffChoang = SkillValue [8] as string;
 		
 		TeamPos posStart = GetPosStart ();
 		
@@ -985,14 +985,14 @@ public class EffectManager : MonoBehaviour {
 		posStart.BonusDame = 0;
 		for (int i = 0; i < ListEff.Count; i++) {
 			
-			// As in TangDameCaTeam, effectChoang is found only when it sits before the skill's
+			// As in TangDameCaTeam, strEffChoang is found only when it sits before the skill's
 			// entry; the block below loads it otherwise.
-			if(ListEff[i].name == effectChoang){
+			if(ListEff[i].name == strEffChoang){
 				if(ListEff[i].gameObject.activeSelf){
 					effChoang = Instantiate(ListEff[i].gameObject).GetComponent<EffectCtrl>();
 					effChoang.gameObject.SetActive(false);
 					effChoang.transform.parent = transform;
-					effChoang.name = effectChoang;
+					effChoang.name = strEffChoang;
 					ListEff.Add(effChoang);
 				}else{
 					effChoang = ListEff[i];
@@ -1012,8 +1012,8 @@ public class EffectManager : MonoBehaviour {
 			}
 		}
 		if (effChoang == null) {
-			effChoang = Instantiate (Resources.Load<GameObject> ("Prefabs/Particles/" + effectChoang)).GetComponent<EffectCtrl>();
-			effChoang.name = effectChoang;
+			effChoang = Instantiate (Resources.Load<GameObject> ("Prefabs/Particles/" + strEffChoang)).GetComponent<EffectCtrl>();
+			effChoang.name = strEffChoang;
 			effChoang.gameObject.SetActive(false);
 			effChoang.transform.parent = transform;
 			ListEff.Add(effChoang);
