@@ -700,23 +700,23 @@ public class EffectManager : MonoBehaviour {
 		}
 		for (int i = 0; i < listteamPos.Count; i++) {
 			EffectCtrl eff = LoadEff(effStart.name);
-            // Each ally gets two effects: the buff icon eff1 and the skill effect eff.
-            EffectCtrl eff1 = LoadEff(strEffect);
+            // Each ally gets two effects: the buff icon effIcon and the skill effect eff.
+            EffectCtrl effIcon = LoadEff(strEffect);
             TeamPos posTarget = listteamPos[i];
-			eff1.transform.parent = posTarget.goPoki.transform;
-			eff1.gameObject.SetActive (true);
-			eff1.SetBasic(posStart, posTarget);
-			eff1.txtValue.text = string.Empty;
+			effIcon.transform.parent = posTarget.goPoki.transform;
+			effIcon.gameObject.SetActive (true);
+			effIcon.SetBasic(posStart, posTarget);
+			effIcon.txtValue.text = string.Empty;
 			eff.transform.parent = posTarget.goPoki.transform;
 			eff.gameObject.SetActive (true);
 
-			eff1.transform.position = posTarget.transform.position + eff1.posDelta;
+			effIcon.transform.position = posTarget.transform.position + effIcon.posDelta;
             eff.transform.position = posTarget.transform.position + eff.posDelta;
 
             Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
 			eff.txtValue.text = "+" + value + " DAME";
 			LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
-				eff1.CheckStop(true, true);
+				effIcon.CheckStop(true, true);
 
 				eff.SetBasic(posStart, posTarget);
 				// The value is added, so repeated buffs stack in both BonusDame and Turn2.
