@@ -55,9 +55,9 @@ public class EffSkill : MonoBehaviour
             GamePlayAction.Instance.bonusNo.SetActive(true);
         });
 
-        var convert = prTeamPos.imgPoki.transform.localScale;
+        var pokiScale = prTeamPos.imgPoki.transform.localScale;
         // Mirrors the image horizontally for team 1 so it faces left.
-        imgPoki.transform.localScale = new Vector3((prTeamPos.idTeam == 0 ? 1 : -1) * convert.x, convert.y, convert.z);
+        imgPoki.transform.localScale = new Vector3((prTeamPos.idTeam == 0 ? 1 : -1) * pokiScale.x, pokiScale.y, pokiScale.z);
         Invoke("GetSkill", 2f);
     }
     void GetSkill()
