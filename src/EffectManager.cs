@@ -508,8 +508,8 @@ public class EffectManager : MonoBehaviour {
                 eff.gameObject.SetActive(true);
 
                 eff.transform.position = posStart.transform.position + eff.posDelta;
-                Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
-                LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+                Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
+                LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 
                     eff.SetBasic(posStart, posTarget);
 
@@ -573,12 +573,12 @@ public class EffectManager : MonoBehaviour {
 		}else{
 			effStart.transform.position = posStart.transform.position + effStart.posDelta;
             
-			Vector3 posTarget1 = posTarget.transform.position + effStart.posDeltaEff;
+			Vector3 landPos = posTarget.transform.position + effStart.posDeltaEff;
 			effStart.gameObject.SetActive(true);
 			effStart.transform.parent = posTarget.goPoki.transform;
 			// Without effMove the effect tweens to the caster's own position instead of the
 			// target's.
-			LeanTween.move(effStart.gameObject, effStart.effMove?posTarget1 : posStart.transform.position, 0.3f).setOnComplete (() => {
+			LeanTween.move(effStart.gameObject, effStart.effMove?landPos : posStart.transform.position, 0.3f).setOnComplete (() => {
 				effStart.SetBasic(posStart, posTarget);
 				int dame = getAtk (posStart.info.BuffAtk, posStart.info.Dame, (posStart.info.Atk + posStart.info.BonusAtk), posStart.BonusDame, posStart.info.Type, posTarget.info.Type);
 				effStart.txtValue.text = "-" + dame + " HP";
@@ -631,9 +631,9 @@ public class EffectManager : MonoBehaviour {
 			eff.transform.parent = posTarget.goPoki.transform;
 			eff.gameObject.SetActive (true);
 			eff.transform.position = posStart.transform.position + eff.posDelta;
-			Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
+			Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
 			eff.txtValue.text = "+" + value + " HP";
-			LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+			LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 				eff.SetBasic(posStart, posTarget);
 				posTarget.SetHP(value, true);
 
@@ -713,9 +713,9 @@ public class EffectManager : MonoBehaviour {
 			effIcon.transform.position = posTarget.transform.position + effIcon.posDelta;
             eff.transform.position = posTarget.transform.position + eff.posDelta;
 
-            Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
+            Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
 			eff.txtValue.text = "+" + value + " DAME";
-			LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+			LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 				effIcon.CheckStop(true, true);
 
 				eff.SetBasic(posStart, posTarget);
@@ -794,10 +794,10 @@ public class EffectManager : MonoBehaviour {
 		}else{
 			effStart.transform.position = posStart.transform.position + effStart.posDelta;
 
-			Vector3 posTarget1 = posTarget.transform.position + effStart.posDeltaEff;
+			Vector3 landPos = posTarget.transform.position + effStart.posDeltaEff;
 			effStart.gameObject.SetActive(true);
 			effStart.transform.parent = posTarget.goPoki.transform;
-			LeanTween.move(effStart.gameObject, effStart.effMove?posTarget1 : posStart.transform.position, 0.3f).setOnComplete (() => {
+			LeanTween.move(effStart.gameObject, effStart.effMove?landPos : posStart.transform.position, 0.3f).setOnComplete (() => {
 				effStart.SetBasic(posStart, posTarget);
 				posTarget.Turn2 += valueTurn;
 				posTarget.BonusDame -= value;
@@ -946,8 +946,8 @@ public class EffectManager : MonoBehaviour {
 				eff.transform.parent = posTarget.goPoki.transform;
 				eff.gameObject.SetActive (true);
 				eff.transform.position = posStart.transform.position + eff.posDelta;
-				Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
-				LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+				Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
+				LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 					eff.SetBasic(posStart, posTarget);
 					posTarget.KhoaSkill = value;
 					posTarget.Turn2 += value;
@@ -1142,8 +1142,8 @@ public class EffectManager : MonoBehaviour {
 				eff.gameObject.SetActive (true);
 				
 				eff.transform.position = posStart.transform.position + eff.posDelta;
-				Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
-				LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+				Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
+				LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 					int dame = getAtk (posStart.info.BuffAtk, posStart.info.Dame, (posStart.info.Atk + posStart.info.BonusAtk), posStart.BonusDame, posStart.info.Type, posTarget.info.Type);
 					eff.SetBasic(posStart, posTarget);
 					eff.txtValue.text = "-" + dame + " HP";
@@ -1300,8 +1300,8 @@ public class EffectManager : MonoBehaviour {
 				eff.gameObject.SetActive (true);
 				
 				eff.transform.position = posStart.transform.position + eff.posDelta;
-				Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
-				LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+				Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
+				LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 					eff.SetBasic(posStart, posTarget);
 					eff.txtValue.text = "-"+value+ " TURN";
 					eff.turn = value;
@@ -1370,8 +1370,8 @@ public class EffectManager : MonoBehaviour {
 			eff.gameObject.SetActive (true);
 			
 			eff.transform.position = posStart.transform.position + eff.posDelta;
-			Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
-			LeanTween.move(eff.gameObject, eff.effMove?posTarget1 : posStart.transform.position, 0.3f).setOnComplete(() => {
+			Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
+			LeanTween.move(eff.gameObject, eff.effMove?landPos : posStart.transform.position, 0.3f).setOnComplete(() => {
 				eff.SetBasic(posStart, posTarget);
 				posTarget.Turn2 += value;
 				eff.turn = value;
@@ -1433,12 +1433,12 @@ public class EffectManager : MonoBehaviour {
 		effStart.transform.parent = posTarget.goPoki.transform;
 		effStart.gameObject.SetActive (true);
 		effStart.transform.position = posStart.transform.position + effStart.posDelta;
-		Vector3 posTarget1 = posTarget.transform.position + effStart.posDeltaEff;
+		Vector3 landPos = posTarget.transform.position + effStart.posDeltaEff;
 		
 		
 		effStart.txtValue.text = "+" + value+" HP";
 		
-		LeanTween.move(effStart.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+		LeanTween.move(effStart.gameObject, landPos, 0.3f).setOnComplete(() => {
 			effStart.SetBasic(posStart, posTarget);
 			
 			
@@ -1621,11 +1621,11 @@ public class EffectManager : MonoBehaviour {
 				eff.gameObject.SetActive (true);
 				
 				eff.transform.position = posStart.transform.position + eff.posDelta;
-				Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
+				Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
 				
 				int dame = getAtk (posStart.info.BuffAtk, posStart.info.Dame, (posStart.info.Atk + posStart.info.BonusAtk), posStart.BonusDame, posStart.info.Type, posTarget.info.Type); 
 				
-				LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+				LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 					eff.SetBasic(posStart, posTarget);
 					eff.txtValue.text = "-" + dame;
 					
@@ -1691,10 +1691,10 @@ public class EffectManager : MonoBehaviour {
 		}else{
 			
 			effStart.transform.position = posStart.transform.position + effStart.posDelta;
-			Vector3 posTarget1 = posTarget.transform.position + effStart.posDeltaEff;
+			Vector3 landPos = posTarget.transform.position + effStart.posDeltaEff;
 			effStart.gameObject.SetActive(true);
 			effStart.transform.parent = posTarget.goPoki.transform;
-			LeanTween.move(effStart.gameObject, effStart.effMove?posTarget1 : posStart.transform.position, 0.3f).setOnComplete (() => {
+			LeanTween.move(effStart.gameObject, effStart.effMove?landPos : posStart.transform.position, 0.3f).setOnComplete (() => {
 				effStart.SetBasic(posStart, posTarget);
 				effStart.txtValue.text = "-" + value;
                 posTarget.Turn1 += posStart.info.Turn;
@@ -1762,10 +1762,10 @@ public class EffectManager : MonoBehaviour {
 		}else{
 			
 			effStart.transform.position = posStart.transform.position + effStart.posDelta;
-			Vector3 posTarget1 = posTarget.transform.position + effStart.posDeltaEff;
+			Vector3 landPos = posTarget.transform.position + effStart.posDeltaEff;
 			effStart.gameObject.SetActive(true);
 			effStart.transform.parent = posTarget.goPoki.transform;
-			LeanTween.move(effStart.gameObject, effStart.effMove?posTarget1 : posStart.transform.position, 0.3f).setOnComplete (() => {
+			LeanTween.move(effStart.gameObject, effStart.effMove?landPos : posStart.transform.position, 0.3f).setOnComplete (() => {
 				effStart.SetBasic(posStart, posTarget);
 				effStart.txtValue.text = "-" + value+" HP";
 				posTarget.SetHP (-value, true);
@@ -2013,8 +2013,8 @@ public class EffectManager : MonoBehaviour {
 				eff.gameObject.SetActive (true);
 				
 				eff.transform.position = posStart.transform.position + eff.posDelta;
-				Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
-				LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+				Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
+				LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 					eff.SetBasic(posStart, posTarget);
 					int dame = getAtk (posStart.info.BuffAtk, posStart.info.Dame, (posStart.info.Atk + posStart.info.BonusAtk), posStart.BonusDame, posStart.info.Type, posTarget.info.Type); 
 					eff.txtValue.text = "-" + dame+" HP";
@@ -2214,8 +2214,8 @@ public class EffectManager : MonoBehaviour {
 				eff.gameObject.SetActive (true);
 				
 				eff.transform.position = posStart.transform.position + eff.posDelta;
-				Vector3 posTarget1 = posTarget.transform.position + eff.posDeltaEff;
-				LeanTween.move(eff.gameObject, posTarget1, 0.3f).setOnComplete(() => {
+				Vector3 landPos = posTarget.transform.position + eff.posDeltaEff;
+				LeanTween.move(eff.gameObject, landPos, 0.3f).setOnComplete(() => {
 					eff.SetBasic(posStart, posTarget);
 					int dame = getAtk (posStart.info.BuffAtk, posStart.info.Dame, (posStart.info.Atk + posStart.info.BonusAtk), posStart.BonusDame, posStart.info.Type, posTarget.info.Type); 
 					eff.txtValue.text = "-" + dame + " HP";
@@ -2283,10 +2283,10 @@ public class EffectManager : MonoBehaviour {
 		}else{
 			
 			effStart.transform.position = posStart.transform.position + effStart.posDelta;
-			Vector3 posTarget1 = posTarget.transform.position + effStart.posDeltaEff;
+			Vector3 landPos = posTarget.transform.position + effStart.posDeltaEff;
 			effStart.gameObject.SetActive(true);
 			effStart.transform.parent = posTarget.goPoki.transform;
-			LeanTween.move(effStart.gameObject, effStart.effMove?posTarget1 : posStart.transform.position, 0.3f).setOnComplete (() => {
+			LeanTween.move(effStart.gameObject, effStart.effMove?landPos : posStart.transform.position, 0.3f).setOnComplete (() => {
 				effStart.SetBasic(posStart, posTarget);
 				effStart.txtValue.text = "-" + value+" HP";
 				posTarget.SetHP (-value, true);
