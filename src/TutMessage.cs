@@ -12,7 +12,6 @@ public class TutMessage : MonoBehaviour {
     float dy = -100;
     void Awake()
     {
-        Instance = null;
         Instance = this;
         ListShow = new List<GameObject>();
         ListShow.Add(goRoot);

@@ -16,7 +16,6 @@ public class TutMyTeam : MonoBehaviour {
     public Image imgArrowNext;
     void Start()
     {
-        Instance = null;
         Instance = this;
         spriteHand.enabled = false;
         imgArrowNext.gameObject.SetActive(false);

@@ -32,7 +32,6 @@ public class TutPokiInfo : MonoBehaviour
     void Awake()
     {
         // Instance always points at the most recently awakened panel.
-        Instance = null;
         Instance = this;
         btnExit.onClick.AddListener(() =>
         {

@@ -20,7 +20,6 @@ public class TutSelectLevel : MonoBehaviour
 
     void Start()
     {
-        Instance = null;
         Instance = this;
         imgArrowNext.gameObject.SetActive(false);
         PlayerPrefs.SetInt(GlobalGame.STATE_TUT_SELECTLEVEL, -1);
