@@ -33,7 +33,7 @@ public class TutGamePlayPoki : MonoBehaviour {
                 }
                 else
                 {
-                    SpriteRenderer clone = Instantiate(hand) as SpriteRenderer;
+                    SpriteRenderer clone = Instantiate(hand);
                     clone.transform.parent = this.transform;
                     clone.transform.position = img.transform.position;
                 }

@@ -33,7 +33,7 @@ public class TutMessage : MonoBehaviour {
         {
             // With no free entry, the template is cloned. SetParent keeps the world scale, so the
             // local scale is reset to one.
-            goShow = Instantiate(goRoot) as GameObject;
+            goShow = Instantiate(goRoot);
             goShow.transform.SetParent(this.transform);
             goShow.transform.localScale = Vector3.one;
             ListShow.Add(goShow);

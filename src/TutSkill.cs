@@ -303,7 +303,7 @@ public class TutSkill : MonoBehaviour
 			}
 		}
 
-		EffectCtrl newEff = (Instantiate(Resources.Load<GameObject>("Prefabs/Particles/"+nameEff))as GameObject).GetComponent<EffectCtrl>();
+		EffectCtrl newEff = Instantiate(Resources.Load<GameObject>("Prefabs/Particles/"+nameEff)).GetComponent<EffectCtrl>();
 		// Instantiate appends "(Clone)" to the name. Renaming is what lets the name checks above
 		// find this instance again.
 		newEff.name = nameEff;
@@ -344,7 +344,7 @@ public class TutSkill : MonoBehaviour
 
 		if (res == null)
 		{
-			EffectCtrl newEff = (Instantiate(Resources.Load<GameObject>("Prefabs/Particles/"+nameEff))as GameObject).GetComponent<EffectCtrl>();
+			EffectCtrl newEff = Instantiate(Resources.Load<GameObject>("Prefabs/Particles/"+nameEff)).GetComponent<EffectCtrl>();
 			newEff.name = nameEff;
 			newEff.gameObject.SetActive(false);
 			newEff.txtValue.text = string.Empty;
