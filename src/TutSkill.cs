@@ -290,7 +290,7 @@ public class TutSkill : MonoBehaviour
 	/// copies can play at once. A new instance is made only when every copy is active. A reused
 	/// copy keeps its old parent and position, so callers set them again.
 	/// </summary>
-	EffectCtrl GetEffSkill(string nameEff)
+	EffectCtrl GetFreeEff(string nameEff)
 	{
 		if (listEff.Count > 0)
 		{
@@ -382,7 +382,7 @@ public class TutSkill : MonoBehaviour
 				
 				// effCurrent is already active by now, so this returns a separate copy rather than
 				// moving the one left on target 0.
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.txtValue.text = string.Empty;
 				newEff.transform.position = imgPokiTarget[1].transform.position + newEff.posDelta;
 				newEff.gameObject.SetActive(true); // anim
@@ -392,7 +392,7 @@ public class TutSkill : MonoBehaviour
 			
 			LeanTween.move(imgPokiStart.gameObject, posTarget[2], 0.1f).setDelay(0.4f).setOnComplete(()=>{
 				
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.txtValue.text = string.Empty;
 				newEff.transform.position = imgPokiTarget[2].transform.position + newEff.posDelta;
 				newEff.gameObject.SetActive(true);
@@ -408,7 +408,7 @@ public class TutSkill : MonoBehaviour
 				
 				// GetEff left every copy inactive, so the first pass can return effCurrent itself.
 				// Each copy is activated before the next call, so the three are distinct.
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.transform.parent = imgPokiTarget[i].transform;
 				newEff.gameObject.SetActive(true);
 				newEff.GetComponent<AudioSource>().Play();
@@ -432,20 +432,20 @@ public class TutSkill : MonoBehaviour
 	{
 		// Uses the heal prefab for id 12 rather than effCurrent. Each copy is activated before the
 		// next fetch, so three separate copies land on the three allies.
-		EffectCtrl newEff = GetEffSkill(SkillEff[12] as string);
+		EffectCtrl newEff = GetFreeEff(SkillEff[12] as string);
 		newEff.transform.parent = imgPokiStart.transform;
 		newEff.gameObject.SetActive(true);
 		newEff.GetComponent<AudioSource>().Play();
 		newEff.SetStopInfo();
 		newEff.transform.position = posStart + newEff.posDelta;
 		
-		newEff = GetEffSkill(SkillEff[12] as string);
+		newEff = GetFreeEff(SkillEff[12] as string);
 		newEff.gameObject.SetActive(true);
 		newEff.GetComponent<AudioSource>().Play();
 		newEff.SetStopInfo();
 		newEff.transform.position = imgPos2.transform.position + newEff.posDelta;
 		
-		newEff = GetEffSkill(SkillEff[12] as string);
+		newEff = GetFreeEff(SkillEff[12] as string);
 		newEff.gameObject.SetActive(true);
 		newEff.GetComponent<AudioSource>().Play();
 		newEff.SetStopInfo();
@@ -455,7 +455,7 @@ public class TutSkill : MonoBehaviour
 	internal void TangDameCaTeam()
 	{
 		string strEffBonus = "c_bufficon_attack";
-		EffectCtrl effBonus = GetEffSkill(strEffBonus);
+		EffectCtrl effBonus = GetFreeEff(strEffBonus);
 		effBonus.transform.parent = imgPokiStart.transform;
 		effBonus.transform.position = posStart + effBonus.posDelta;
 		effBonus.gameObject.SetActive(true);
@@ -467,8 +467,8 @@ public class TutSkill : MonoBehaviour
 		// The copies just activated stay at the start image. The new inactive copies fetched here
 		// carry the buff on to the next teammate. effCurrent is a field, so after this call it
 		// points at the copy left on imgPos3.
-		effBonus = GetEffSkill(strEffBonus);
-		effCurrent = GetEffSkill(effCurrent.name);
+		effBonus = GetFreeEff(strEffBonus);
+		effCurrent = GetFreeEff(effCurrent.name);
 
 		// Each relay waits for the previous 0.3s move, so the buff reaches imgPos2 at 0.3s and
 		// imgPos3 at 0.6s.
@@ -482,8 +482,8 @@ public class TutSkill : MonoBehaviour
 			effCurrent.transform.position = imgPos2.transform.position + effCurrent.posDelta;
 			effCurrent.gameObject.SetActive(true);
 
-			effBonus = GetEffSkill(strEffBonus);
-			effCurrent = GetEffSkill(effCurrent.name);
+			effBonus = GetFreeEff(strEffBonus);
+			effCurrent = GetFreeEff(effCurrent.name);
 
 			LeanTween.move(effCurrent.gameObject, imgPos3.transform.position, 0.3f).setOnComplete(()=>{
 
@@ -549,7 +549,7 @@ public class TutSkill : MonoBehaviour
 
 			LeanTween.move(imgPokiStart.gameObject, posTarget[1], 0.1f).setDelay(0.3f).setOnComplete(()=>{
 
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.txtValue.text = string.Empty;
 				newEff.transform.position = imgPokiTarget[1].transform.position + newEff.posDelta;
 				newEff.gameObject.SetActive(true); // anim
@@ -559,7 +559,7 @@ public class TutSkill : MonoBehaviour
 			
 			LeanTween.move(imgPokiStart.gameObject, posTarget[2], 0.1f).setDelay(0.4f).setOnComplete(()=>{
 				
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.txtValue.text = string.Empty;
 				newEff.transform.position = imgPokiTarget[2].transform.position + newEff.posDelta;
 				newEff.gameObject.SetActive(true);
@@ -582,7 +582,7 @@ public class TutSkill : MonoBehaviour
 			for (int i = 0; i < 3; i++)
 			{
 				
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.transform.parent = imgPokiTarget[i].transform;
 				newEff.gameObject.SetActive(true);
 				newEff.GetComponent<AudioSource>().Play();
@@ -739,7 +739,7 @@ public class TutSkill : MonoBehaviour
 	internal void DanhNhieuThangKhoaSkill()
 	{
 		string strEffKhoaSkill = SkillEff[20] as string;
-		EffectCtrl effSkill = GetEffSkill(strEffKhoaSkill);
+		EffectCtrl effSkill = GetFreeEff(strEffKhoaSkill);
 		
 		if(effCurrent.pokiMove)
 		{
@@ -767,12 +767,12 @@ public class TutSkill : MonoBehaviour
 
 						// The lock effect just shown stays on its target, so the next lock needs
 						// its own copy.
-						effSkill = GetEffSkill(strEffKhoaSkill);
+						effSkill = GetFreeEff(strEffKhoaSkill);
 					}
 
 					// Unlike DanhNhieuThang, each hop starts inside the previous callback. Hops
 					// are 0.2s, then 0.1s delay plus 0.1s twice, so they can never overlap.
-					effCurrent = GetEffSkill(effCurrent.name);
+					effCurrent = GetFreeEff(effCurrent.name);
 					effCurrent.transform.position = posTarget[1] + effCurrent.posDelta;
 					
 					LeanTween.move(imgPokiStart.gameObject, posTarget[1], 0.1f).setDelay(0.1f).setOnComplete(()=>{
@@ -788,10 +788,10 @@ public class TutSkill : MonoBehaviour
 							effSkill.gameObject.SetActive(true);
 							effSkill.GetComponent<AudioSource>().Play();
 							
-							effSkill = GetEffSkill(strEffKhoaSkill);
+							effSkill = GetFreeEff(strEffKhoaSkill);
 						}
 
-						effCurrent = GetEffSkill(effCurrent.name);
+						effCurrent = GetFreeEff(effCurrent.name);
 						effCurrent.transform.position = posTarget[2] + effCurrent.posDelta;
 						
 						LeanTween.move(imgPokiStart.gameObject, posTarget[2], 0.1f).setDelay(0.1f).setOnComplete(()=>{
@@ -807,7 +807,7 @@ public class TutSkill : MonoBehaviour
 								effSkill.gameObject.SetActive(true);
 								effSkill.GetComponent<AudioSource>().Play();
 								
-								effSkill = GetEffSkill(strEffKhoaSkill);
+								effSkill = GetFreeEff(strEffKhoaSkill);
 							}
 							
 							LeanTween.move(imgPokiStart.gameObject, posStart, 0.2f).setDelay(0.3f);
@@ -824,7 +824,7 @@ public class TutSkill : MonoBehaviour
 			effCurrent.SetStopInfo();
 			LeanTween.move(effCurrent.gameObject, posTarget[0] + effCurrent.posDeltaEff, 0.3f);
 
-			EffectCtrl tmp2 = GetEffSkill(effCurrent.name);
+			EffectCtrl tmp2 = GetFreeEff(effCurrent.name);
 			tmp2.transform.parent = imgPokiStart.transform;
 			tmp2.transform.position = posStart + tmp2.posDelta;
 			tmp2.gameObject.SetActive(true);
@@ -832,7 +832,7 @@ public class TutSkill : MonoBehaviour
 			tmp2.SetStopInfo();
 			LeanTween.move(tmp2.gameObject, posTarget[1]+tmp2.posDeltaEff, 0.3f);
 
-			EffectCtrl tmp3 = GetEffSkill(effCurrent.name);
+			EffectCtrl tmp3 = GetFreeEff(effCurrent.name);
 			tmp3.transform.parent = imgPokiStart.transform;
 			tmp3.transform.position = posStart + tmp3.posDelta;
 			tmp3.gameObject.SetActive(true);
@@ -852,7 +852,7 @@ public class TutSkill : MonoBehaviour
 					effSkill.GetComponent<AudioSource>().Play();
 					effSkill.SetStopInfo();
 					
-					effSkill = GetEffSkill(strEffKhoaSkill);
+					effSkill = GetFreeEff(strEffKhoaSkill);
 				}
 				
 				if(Random.Range(0,2) == 1)
@@ -863,7 +863,7 @@ public class TutSkill : MonoBehaviour
 					effSkill.GetComponent<AudioSource>().Play();
 					effSkill.SetStopInfo();
 					
-					effSkill = GetEffSkill(strEffKhoaSkill);
+					effSkill = GetFreeEff(strEffKhoaSkill);
 				}
 
 				if(Random.Range(0,2)== 1)
@@ -900,7 +900,7 @@ public class TutSkill : MonoBehaviour
 			
 			LeanTween.move(imgPokiStart.gameObject, posTarget[1], 0.1f).setDelay(0.3f).setOnComplete(()=>{
 				
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.txtValue.text = string.Empty;
 				newEff.SetStopInfo();
 				newEff.transform.position = imgPokiTarget[1].transform.position + newEff.posDelta;
@@ -911,7 +911,7 @@ public class TutSkill : MonoBehaviour
 			
 			LeanTween.move(imgPokiStart.gameObject, posTarget[2], 0.1f).setDelay(0.4f).setOnComplete(()=>{
 				
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.txtValue.text = string.Empty;
 				newEff.SetStopInfo();
 				newEff.transform.position = imgPokiTarget[2].transform.position + newEff.posDelta;
@@ -934,7 +934,7 @@ public class TutSkill : MonoBehaviour
 			for (int i = 0; i < 3; i++)
 			{
 				
-				EffectCtrl newEff = GetEffSkill(effCurrent.name);
+				EffectCtrl newEff = GetFreeEff(effCurrent.name);
 				newEff.transform.parent = imgPokiTarget[i].transform;
 				newEff.gameObject.SetActive(true);
 				newEff.GetComponent<AudioSource>().Play();
