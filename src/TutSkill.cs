@@ -622,12 +622,12 @@ public class TutSkill : MonoBehaviour
 		// The upper bound of the int Random.Range is excluded, so rnd is 0 or 1: an even split
 		// between imgPos2 and imgPos3.
 		int rnd = Random.Range(0,2);
-		Image temp = (rnd==0)?imgPos2 : imgPos3;
-		effCurrent.transform.parent = temp.transform;
+		Image imgRevived = (rnd==0)?imgPos2 : imgPos3;
+		effCurrent.transform.parent = imgRevived.transform;
 		effCurrent.gameObject.SetActive(true);
 		effCurrent.GetComponent<AudioSource>().Play();
-		effCurrent.transform.position = temp.transform.position + effCurrent.posDelta;
-		Vector3 posEffMove = temp.transform.position+effCurrent.posDeltaEff;
+		effCurrent.transform.position = imgRevived.transform.position + effCurrent.posDelta;
+		Vector3 posEffMove = imgRevived.transform.position+effCurrent.posDeltaEff;
 
 		LeanTween.move(effCurrent.gameObject, posEffMove, 0.3f).setOnComplete(()=>{
 
@@ -824,21 +824,21 @@ public class TutSkill : MonoBehaviour
 			effCurrent.SetStopInfo();
 			LeanTween.move(effCurrent.gameObject, posTarget[0] + effCurrent.posDeltaEff, 0.3f);
 
-			EffectCtrl tmp2 = GetFreeEff(effCurrent.name);
-			tmp2.transform.parent = imgPokiStart.transform;
-			tmp2.transform.position = posStart + tmp2.posDelta;
-			tmp2.gameObject.SetActive(true);
-			tmp2.GetComponent<AudioSource>().Play();
-			tmp2.SetStopInfo();
-			LeanTween.move(tmp2.gameObject, posTarget[1]+tmp2.posDeltaEff, 0.3f);
+			EffectCtrl effTarget1 = GetFreeEff(effCurrent.name);
+			effTarget1.transform.parent = imgPokiStart.transform;
+			effTarget1.transform.position = posStart + effTarget1.posDelta;
+			effTarget1.gameObject.SetActive(true);
+			effTarget1.GetComponent<AudioSource>().Play();
+			effTarget1.SetStopInfo();
+			LeanTween.move(effTarget1.gameObject, posTarget[1]+effTarget1.posDeltaEff, 0.3f);
 
-			EffectCtrl tmp3 = GetFreeEff(effCurrent.name);
-			tmp3.transform.parent = imgPokiStart.transform;
-			tmp3.transform.position = posStart + tmp3.posDelta;
-			tmp3.gameObject.SetActive(true);
-			tmp3.GetComponent<AudioSource>().Play();
-			tmp3.SetStopInfo();
-			LeanTween.move(tmp3.gameObject, posTarget[2]+tmp3.posDeltaEff, 0.3f);
+			EffectCtrl effTarget2 = GetFreeEff(effCurrent.name);
+			effTarget2.transform.parent = imgPokiStart.transform;
+			effTarget2.transform.position = posStart + effTarget2.posDelta;
+			effTarget2.gameObject.SetActive(true);
+			effTarget2.GetComponent<AudioSource>().Play();
+			effTarget2.SetStopInfo();
+			LeanTween.move(effTarget2.gameObject, posTarget[2]+effTarget2.posDeltaEff, 0.3f);
 
 			// effSkill is still inactive while it moves. This 0.3s delay plus 0.3s move only waits
 			// for the three 0.3s projectiles to land before locks are rolled.
