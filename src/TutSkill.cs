@@ -62,33 +62,33 @@ public class TutSkill : MonoBehaviour
 		}
 	}
 
-	internal void SetInitAtk(string idEff)
+	internal void SetInitAtk(string idAtk)
 	{
 		// Puts the attacker back on the spot recorded by InitPos before any new tween starts from
 		// it.
 		imgPokiStart.transform.position = posStart;
 
-		string prefabNameAtk = AtkEff[idEff].ToString();
+		string prefabNameAtk = AtkEff[idAtk].ToString();
 
 		effCurrent = GetEff(prefabNameAtk);
 
 		Attack();
 	}
 
-	internal void SetInitSkill(int idEff, string idAtk)
+	internal void SetInitSkill(int idSkill, string idAtk)
 	{
 		imgPokiStart.transform.position = posStart;
 
 		// A missing key returns null and ToString throws here. Only ids 1 to 26 work, even though
 		// GetTypeSkill has a fallback for other ids.
-		string prefabNameSkill = SkillEff[idEff].ToString();
+		string prefabNameSkill = SkillEff[idSkill].ToString();
 		// Ids 1 to 5 and 24 to 26 map to an empty name, so those skills reuse the attack prefab
 		// for idAtk.
 		if (prefabNameSkill == string.Empty)
 		{
 			prefabNameSkill = AtkEff[idAtk].ToString();
 		}
-		TypeSkill typeSkill = GetTypeSkill(idEff);
+		TypeSkill typeSkill = GetTypeSkill(idSkill);
 				
 		effCurrent = GetEff(prefabNameSkill);
 				
