@@ -123,9 +123,9 @@ public class TutPokiInfo : MonoBehaviour
                     listPoki[i] = prPokiInfo;
                 }
                 string path = listPoki[i].state == 1 ? ("Images/Monster/" + listPoki[i].Path + "/" + listPoki[i].Id) : "Images/Texture/frame_unknow";
-                Sprite imgPoki = Resources.Load<Sprite>(path);
+                Sprite spritePoki = Resources.Load<Sprite>(path);
                 txtNamePokis[i].text = listPoki[i].Name;
-                imgPokis[i].sprite = imgPoki;
+                imgPokis[i].sprite = spritePoki;
                 for (int j = 0; j < 6; ++j)
                 {
                     // Each star holder needs at least six children. Star 3 enables children 0 to
