@@ -65,10 +65,10 @@ public class TutMyTeam : MonoBehaviour {
 
     internal void SetHand(Transform item)
     {
-        StartCoroutine(Set(item));
+        StartCoroutine(ShowHand(item));
     }
 
-    IEnumerator Set(Transform prItem)
+    IEnumerator ShowHand(Transform prItem)
     {
         yield return new WaitForSeconds(1);
         spriteHand.enabled = true;
