@@ -9,7 +9,7 @@ public class TutMessage : MonoBehaviour {
     internal static TutMessage Instance;
     public GameObject goRoot;
     List<GameObject> ListShow;
-    float dy = -100;
+    float yShown = -100;
     void Awake()
     {
         Instance = this;
@@ -46,7 +46,7 @@ public class TutMessage : MonoBehaviour {
         goShow.transform.FindChild("txtContent").GetComponent<Text>().text = isMsg ? DataManager.docTut.Root.Element("Message").Element(nameElement).Value.Trim() : nameElement.Trim();
         // The toast slides from y 50 to -100 in 0.5 s, stays for 2 s, then slides back in 0.7 s.
         // It is then deactivated, which returns it to the pool.
-        LeanTween.moveLocalY(goShow, dy, 0.5f).setOnComplete(delegate
+        LeanTween.moveLocalY(goShow, yShown, 0.5f).setOnComplete(delegate
         {
                 LeanTween.moveLocalY(goShow, 50, 0.7f).setDelay(2f).setOnComplete(delegate
                     {
