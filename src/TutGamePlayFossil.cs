@@ -18,7 +18,7 @@ public class TutGamePlayFossil : MonoBehaviour {
     /// <summary>
     /// Sets up the fossil step. Every call adds another pair of click listeners.
     /// </summary>
-    internal void SetValue(string typeFossil, int value)
+    internal void SetValue(string typeFossil, int count)
     {
         // Resources.Load returns null if no sprite matches the path.
         Sprite sprite = Resources.Load<Sprite>("Images/Texture/item_fos" + typeFossil);
@@ -26,7 +26,7 @@ public class TutGamePlayFossil : MonoBehaviour {
         imgFossil.sprite = sprite;
         LeanTween.scale(imgFossil.gameObject, Vector3.one * 2.1f, 0.3f).setLoopPingPong();
         imgFossil.SetNativeSize();
-        txtCount.text = "x" + value;
+        txtCount.text = "x" + count;
         // The hand waits 1 s, slides to the Next button in 0.5 s, then bobs 0.5 units below it.
         LeanTween.move(hand.gameObject, btnNext.transform.position, 0.5f).setDelay(1f).setOnComplete(delegate
         {
