@@ -30,7 +30,7 @@ public class DataGamePlay : MonoBehaviour {
     internal static XDocument docSelectLevel; 
     internal static XElement elementLevel;
     internal static XElement elementNextLevel;
-    internal static XElement elementLevel1;
+    internal static XElement defaultLevel;
     internal static List<XElement> listFossil;
     internal static List<XElement> listPoki;
     internal static List<XElement> listFossilUse;
@@ -50,9 +50,9 @@ public class DataGamePlay : MonoBehaviour {
         audioSound = Camera.main.GetComponent<AudioSource>();
         ListIdPokiVP = new List<string>();
         InitPoki();
-        PlayButtonSound();
+        PlayBackgroundMusic();
 	}
-    internal static void PlayButtonSound()
+    internal static void PlayBackgroundMusic()
     {
         // A missing "BGM" key reads as 0, so music stays off until the setting is saved as 1.
         if (PlayerPrefs.GetInt("BGM")==1)
@@ -147,7 +147,7 @@ public class DataGamePlay : MonoBehaviour {
         // The level is located by the map, stage and level keys in PlayerPrefs. A missing element
         // throws here.
         elementLevel = docSelectLevel.Root.Element(map).Element(stage).Element(level);
-        elementLevel1 = defSelectLevel.Root.Element(map).Element(stage).Element(level);
+        defaultLevel = defSelectLevel.Root.Element(map).Element(stage).Element(level);
         var isBoss = elementLevel.Attribute("isboss").Value == "1";
         GamePlayAction.Instance.txtMap.text = elementLevel.Attribute("name").Value;
         // Strips the "Level" prefix, so "Level3" gives 3. The next level is then "Level4" when 3 <
@@ -165,7 +165,7 @@ public class DataGamePlay : MonoBehaviour {
         foreach (XElement item in elementLevel.Elements())
         {
             // The same slot name must exist in the default level, or defItem is null.
-            XElement defItem = elementLevel1.Element(item.Name);
+            XElement defItem = defaultLevel.Element(item.Name);
             if(item.Name=="Pos1")
             {
                 if(defItem.Attribute("id").Value != string.Empty)
@@ -452,19 +452,19 @@ public class DataGamePlay : MonoBehaviour {
     {
         if (elementNextLevel == null)
         {
-            var idNextStage = int.Parse(elementLevel.Parent.Parent.Attribute("id").Value) + 1;
-            var nextewWorld = docSelectLevel.Root.Elements().Where(x => x.Attribute("id").Value == idNextStage + string.Empty).SingleOrDefault();
-            if (nextewWorld != null)
+            var idNextWorld = int.Parse(elementLevel.Parent.Parent.Attribute("id").Value) + 1;
+            var nextWorld = docSelectLevel.Root.Elements().Where(x => x.Attribute("id").Value == idNextWorld + string.Empty).SingleOrDefault();
+            if (nextWorld != null)
             {
-                nextewWorld.Attribute("state").SetValue("true");
-                nextewWorld.Element("Normal").Attribute("state").SetValue(1);
-                nextewWorld.Element("Normal").Element("Level1").Attribute("state").SetValue(1);
+                nextWorld.Attribute("state").SetValue("true");
+                nextWorld.Element("Normal").Attribute("state").SetValue(1);
+                nextWorld.Element("Normal").Element("Level1").Attribute("state").SetValue(1);
             }
             switch (elementLevel.Parent.Name.ToString())
             {
                 case "Normal": nextStage = elementLevel.Parent.Parent.Element("Hard"); break;
                 case "Hard": nextStage = elementLevel.Parent.Parent.Element("Hell"); break;
-                default: nextStage = nextewWorld?.Element("Normal"); break;
+                default: nextStage = nextWorld?.Element("Normal"); break;
             }
             if (nextStage != null)
             {
