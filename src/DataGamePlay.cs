@@ -170,14 +170,14 @@ public class DataGamePlay : MonoBehaviour {
             {
                 if(defItem.Attribute("id").Value != string.Empty)
                 {
-                    InfoTeamBoss temp = new InfoTeamBoss();
-                    temp.IsBoss = isBoss;
-                    temp.IdPos = 0;
-                    temp.Id = defItem.Attribute("id").Value;
+                    InfoTeamBoss boss = new InfoTeamBoss();
+                    boss.IsBoss = isBoss;
+                    boss.IdPos = 0;
+                    boss.Id = defItem.Attribute("id").Value;
                     // An unparsable atk or hp value becomes 0.
-                    float.TryParse(defItem.Attribute("atk").Value, out temp.DAtk);
-                    float.TryParse(defItem.Attribute("hp").Value, out temp.DHp);
-                    ListBoss.Add(temp);
+                    float.TryParse(defItem.Attribute("atk").Value, out boss.DAtk);
+                    float.TryParse(defItem.Attribute("hp").Value, out boss.DHp);
+                    ListBoss.Add(boss);
                     // Enemy ids are also gathered as drop candidates in LoadVatPham.
                     ListIdPokiVP.Add(defItem.Attribute("id").Value);
                 }
@@ -190,14 +190,14 @@ public class DataGamePlay : MonoBehaviour {
             {
                 if (defItem.Attribute("id").Value != string.Empty)
                 {
-                    InfoTeamBoss temp = new InfoTeamBoss();
-                    temp.IsBoss = isBoss;
-                    temp.IdPos = 1;
-                    temp.Id = defItem.Attribute("id").Value;
-                    float.TryParse(defItem.Attribute("atk").Value, out temp.DAtk);
-                    float.TryParse(defItem.Attribute("hp").Value, out temp.DHp);
+                    InfoTeamBoss boss = new InfoTeamBoss();
+                    boss.IsBoss = isBoss;
+                    boss.IdPos = 1;
+                    boss.Id = defItem.Attribute("id").Value;
+                    float.TryParse(defItem.Attribute("atk").Value, out boss.DAtk);
+                    float.TryParse(defItem.Attribute("hp").Value, out boss.DHp);
                     ListIdPokiVP.Add(defItem.Attribute("id").Value);
-                    ListBoss.Add(temp);
+                    ListBoss.Add(boss);
                 }
                 else
                 {
@@ -208,14 +208,14 @@ public class DataGamePlay : MonoBehaviour {
             {
                 if (defItem.Attribute("id").Value != string.Empty)
                 {
-                    InfoTeamBoss temp = new InfoTeamBoss();
-                    temp.IsBoss = isBoss;
-                    temp.IdPos = 2;
-                    temp.Id = defItem.Attribute("id").Value;
-                    float.TryParse(defItem.Attribute("atk").Value, out temp.DAtk);
-                    float.TryParse(defItem.Attribute("hp").Value, out temp.DHp);
+                    InfoTeamBoss boss = new InfoTeamBoss();
+                    boss.IsBoss = isBoss;
+                    boss.IdPos = 2;
+                    boss.Id = defItem.Attribute("id").Value;
+                    float.TryParse(defItem.Attribute("atk").Value, out boss.DAtk);
+                    float.TryParse(defItem.Attribute("hp").Value, out boss.DHp);
                     ListIdPokiVP.Add(defItem.Attribute("id").Value);
-                    ListBoss.Add(temp);
+                    ListBoss.Add(boss);
                 }
                 else
                 {
@@ -268,9 +268,9 @@ public class DataGamePlay : MonoBehaviour {
         // empty.
         if(Random.Range(0, 100)<2)
         {
-            List<string> temp = DataManager.listPokidex.Where(x => x.IdNext == string.Empty).Select(x => x.Id).ToList();
+            List<string> ids = DataManager.listPokidex.Where(x => x.IdNext == string.Empty).Select(x => x.Id).ToList();
             // Throws if no species qualifies.
-            string idPoki = temp[Random.Range(0, temp.Count)];
+            string idPoki = ids[Random.Range(0, ids.Count)];
             ListIdPokiVP.Add(idPoki);
         }
 
@@ -278,10 +278,10 @@ public class DataGamePlay : MonoBehaviour {
         // an IdNext.
         if(Random.Range(0,50)<3)
         {
-            List<string> temp = DataManager.listPokidex.Where(x => x.IdNext != string.Empty).Select(x => x.Id).ToList();
+            List<string> ids = DataManager.listPokidex.Where(x => x.IdNext != string.Empty).Select(x => x.Id).ToList();
             for (int i = 0; i < 4; i++)
             {
-                string idPoki = temp[Random.Range(0, temp.Count)];
+                string idPoki = ids[Random.Range(0, ids.Count)];
                 ListIdPokiVP.Add(idPoki);
             }
         }
@@ -300,8 +300,8 @@ public class DataGamePlay : MonoBehaviour {
         }
         if(listFossil.Count>0)
         {
-            int numberPoki = Random.Range(1, GamePlayAction.Instance.TeamPos2.Count);
-            for (int i = 0; i < numberPoki; i++)
+            int numberFossil = Random.Range(1, GamePlayAction.Instance.TeamPos2.Count);
+            for (int i = 0; i < numberFossil; i++)
             {
                 GamePlayAction.Instance.TeamPos2[Random.Range(0, GamePlayAction.Instance.TeamPos2.Count)].SetVatPham(listFossil[Random.Range(0, listFossil.Count)], false);
             }
@@ -336,8 +336,8 @@ public class DataGamePlay : MonoBehaviour {
                 idFossil = 6;
             }
             // The name joins id and tier, so id 5 at tier 2 gives "Item52".
-            var temp = DataManager.docFossil.Root.Element("Item" + idFossil + "" + idLevel);
-            listFossil.Add(temp);
+            var fossil = DataManager.docFossil.Root.Element("Item" + idFossil + "" + idLevel);
+            listFossil.Add(fossil);
         }
     }
     /// <summary>
@@ -355,12 +355,12 @@ public class DataGamePlay : MonoBehaviour {
 
     internal static void SaveComplete()
     {
-        int tempCoin = int.Parse(DataManager.docPlayerInfo.Root.Element("Basic").Attribute("coin").Value);
-        tempCoin += GamePlayAction.coin + coin;
+        int totalCoin = int.Parse(DataManager.docPlayerInfo.Root.Element("Basic").Attribute("coin").Value);
+        totalCoin += GamePlayAction.coin + coin;
         PlayerManager.Instance.coin += coin;
         PlayerManager.Instance.txtCoin.text = PlayerManager.Instance.coin + string.Empty;
         PlayerManager.elementPlayer = DataManager.docPlayerInfo.Root.Element("Basic");
-        DataManager.docPlayerInfo.Root.Element("Basic").Attribute("coin").SetValue(tempCoin);
+        DataManager.docPlayerInfo.Root.Element("Basic").Attribute("coin").SetValue(totalCoin);
         DataManager.docPlayerInfo.Save(GlobalGame.pathPlayerInfo);
 
         // Each fossil used adds 1 to its count. The fossil tutorial shows once, when a count first
@@ -369,16 +369,16 @@ public class DataGamePlay : MonoBehaviour {
         {
             for (int i = 0; i < listFossilUse.Count; i++)
             {
-                int temp = int.Parse(listFossilUse[i].Attribute("count").Value);
-                listFossilUse[i].Attribute("count").SetValue(temp + 1);
+                int count = int.Parse(listFossilUse[i].Attribute("count").Value);
+                listFossilUse[i].Attribute("count").SetValue(count + 1);
                 if (PlayerPrefs.GetInt(GlobalGame.STATE_TUT_FOSSIL) == 0)
                 {
-                    if(temp+1 >= 3)
+                    if(count+1 >= 3)
                     {
                         PlayerPrefs.SetInt(GlobalGame.STATE_TUT_FOSSIL, 1);
                         GamePlayManager.Instance.tutFossil.gameObject.SetActive(true);
                         var type = listFossilUse[i].Attribute("type").Value;
-                        GamePlayManager.Instance.tutFossil.SetValue(type, temp + 1);
+                        GamePlayManager.Instance.tutFossil.SetValue(type, count + 1);
                     }
                 }
             }
@@ -392,7 +392,7 @@ public class DataGamePlay : MonoBehaviour {
             for (int i = 0; i < listPokiUse.Count; i++)
             {
                 listPokiUse[i].Attribute("state").SetValue(1);
-                XElement ePokiTemp = new XElement("Poki",
+                XElement ePoki = new XElement("Poki",
                     new XAttribute("state", 0),
                     new XAttribute("id", listPokiUse[i].Attribute("id").Value),
                     new XAttribute("des", listPokiUse[i].Attribute("des").Value),
@@ -414,7 +414,7 @@ public class DataGamePlay : MonoBehaviour {
                     new XAttribute("maxlevel", listPokiUse[i].Attribute("level").Value),
                     new XAttribute("typeskill",listPokiUse[i].Attribute("typeskill").Value)
                 );
-                DataManager.docPoki.Root.Add(ePokiTemp);
+                DataManager.docPoki.Root.Add(ePoki);
             }
             DataManager.docPoki.Save(GlobalGame.pathPoki);
         }
