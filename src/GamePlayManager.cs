@@ -42,7 +42,7 @@ public class GamePlayManager : MonoBehaviour {
 	public static ListItemAction clsItemAction;
 
 	int timeCountDown = 15;
-	float speedSwap = 0.2f;
+	float swapDuration = 0.2f;
 	bool isDrag = false;
 	bool isWhite = false;
 	CountSwapTwoItem Swap;
@@ -54,7 +54,6 @@ public class GamePlayManager : MonoBehaviour {
 	};
 
 	private void Awake() {
-		Instance = null;
 		Instance = this;
 		audioSource = GetComponent<AudioSource>();
 		// GetInt returns 0 for a missing key, which mutes the effects.
@@ -76,11 +75,11 @@ public class GamePlayManager : MonoBehaviour {
 				// Integer division centres each row: with Width 7, columns run from -3 to 3. Row 0
 				// sits at the bottom.
 				bg.transform.localPosition = item.transform.localPosition = new Vector3(j - setting.Width / 2, i);
-				Item y = item.GetComponent<Item>();
+				Item tile = item.GetComponent<Item>();
 				// Each tile is named after its flat index y * Width + x, the same index used by
 				// ListItem and listBgItem.
 				item.name = (i * setting.Width + j) + string.Empty;
-				ListItem[i * setting.Width + j] = y;
+				ListItem[i * setting.Width + j] = tile;
 				listBgItem[i * setting.Width + j] = bg.GetComponent<SpriteRenderer>();
 				int typeItem = UnityEngine.Random.Range(0, spriteItems.Length);
 				// The type is redrawn when the two tiles below, or the two to the left, already
@@ -105,7 +104,7 @@ public class GamePlayManager : MonoBehaviour {
 					}
 				}
 				Sprite spriteItem = spriteItems[typeItem];
-				y.SetInfo(j, i, typeItem, spriteItem);
+				tile.SetInfo(j, i, typeItem, spriteItem);
 			}
 		}
 	}
@@ -236,8 +235,8 @@ public class GamePlayManager : MonoBehaviour {
 		Vector3 pos2 = new Vector3(selectSwap2.x - setting.Width / 2, selectSwap2.y);
 		int id1 = selectSwap1.y * setting.Width + selectSwap1.x;
 		int id2 = selectSwap2.y * setting.Width + selectSwap2.x;
-		LeanTween.moveLocal(selectSwap1.gameObject, pos2, speedSwap);
-		LeanTween.moveLocal(selectSwap2.gameObject, pos1, speedSwap).setOnComplete(() => {
+		LeanTween.moveLocal(selectSwap1.gameObject, pos2, swapDuration);
+		LeanTween.moveLocal(selectSwap2.gameObject, pos1, swapDuration).setOnComplete(() => {
 			listBgItem[id1].color = Color.white;
 			listBgItem[id2].color = Color.white;
 			// Tiles raised above sorting order 0 are put back at -5, and the tutorial is told to
@@ -284,8 +283,8 @@ public class GamePlayManager : MonoBehaviour {
 				selectSwap1.y = y;
 				ListItem[selectSwap1.x + selectSwap1.y * setting.Width] = selectSwap1;
 				ListItem[selectSwap2.x + selectSwap2.y * setting.Width] = selectSwap2;
-				LeanTween.moveLocal(selectSwap1.gameObject, pos1, speedSwap);
-				LeanTween.moveLocal(selectSwap2.gameObject, pos2, speedSwap).setOnComplete(() => {
+				LeanTween.moveLocal(selectSwap1.gameObject, pos1, swapDuration);
+				LeanTween.moveLocal(selectSwap2.gameObject, pos2, swapDuration).setOnComplete(() => {
 					selectSwap1 = selectSwap2 = null;
 					isBusy = isSwap = false;
 				});
@@ -357,34 +356,34 @@ public class GamePlayManager : MonoBehaviour {
 		audioSource.PlayOneShot(clipItemDown);
 		for (int i = 0; i < ListItem.Length; i++) {
 			if (!ListItem[i].isEnable) {
-				// Type and value are read before setEmpty overwrites them, so the sums per type
+				// Type and value are read before Refill overwrites them, so the sums per type
 				// describe the cleared tiles, not the new ones.
-				int dType = ListItem[i].type;
-				if (!dicType.ContainsKey(dType)) {
-					dicType.Add(dType, 0);
+				int clearedType = ListItem[i].type;
+				if (!dicType.ContainsKey(clearedType)) {
+					dicType.Add(clearedType, 0);
 				}
 				int value = ListItem[i].value;
-				dicType[dType] += ListItem[i].value;
-				int dtype = UnityEngine.Random.Range(0, spriteItems.Length);
+				dicType[clearedType] += ListItem[i].value;
+				int newType = UnityEngine.Random.Range(0, spriteItems.Length);
 				// While fewer than 8 type 3 tiles are on the board, each refilled cell is forced
 				// to type 3 with a 1 in 3 chance. Forced picks stop once the counter reaches 8,
 				// but a plain random pick may still be type 3.
 				if (countItemAttack < 8) {
 					if (UnityEngine.Random.Range(0, 3) == 0) {
 						countItemAttack++;
-						dtype = 3;
+						newType = 3;
 					}
 				}
 			
-				int dvl = UnityEngine.Random.Range(0, 5);
+				int valueRoll = UnityEngine.Random.Range(0, 5);
 				value = 1;
-				if (dvl < 2) {
+				if (valueRoll < 2) {
 					// The upper bound of the int Random.Range is exclusive, so maxValue 4 yields 1
 					// to 3. This branch has a 2 in 5 chance; otherwise the value stays 1.
 					value = UnityEngine.Random.Range(1, maxValue);
 				}
 
-				ListItem[i].setEmpty(dtype, spriteItems[dtype], value);
+				ListItem[i].Refill(newType, spriteItems[newType], value);
 			}
 		}
 
@@ -524,9 +523,9 @@ public class GamePlayManager : MonoBehaviour {
 				}
 			}
 		}
-		List<int> list = InputBoss();
+		List<int> list = BossTypeOrder();
 		for (int i = 0; i < list.Count; i++) {
-			// Types are tried in the order InputBoss returns. The search stops once a move
+			// Types are tried in the order BossTypeOrder returns. The search stops once a move
 			// clearing more than two cells is found.
 			if (Swap.Count > 2) {
 				break;
@@ -574,7 +573,7 @@ public class GamePlayManager : MonoBehaviour {
 		}
 	}
 
-	List<int> InputBoss() {
+	List<int> BossTypeOrder() {
 		TeamPos posAction = GamePlayAction.posAction;
 		TeamPos posTarget = GamePlayAction.posTarget;
 		List<int> list = new List<int>();
@@ -771,7 +770,7 @@ public class GamePlayManager : MonoBehaviour {
 		for (int i = 0; i < setting.Height; i++) {
 			for (int j = 0; j < setting.Width; j++) {
 				int index = j + setting.Width * i;
-				Item y = ListItem[index];
+				Item tile = ListItem[index];
 				int typeItem = UnityEngine.Random.Range(0, spriteItems.Length);
 				if (i - 2 >= 0) {
 					int type1 = ListItem[(i - 1) * setting.Width + j].type;
@@ -792,7 +791,7 @@ public class GamePlayManager : MonoBehaviour {
 					}
 				}
 				Sprite spriteItem = spriteItems[typeItem];
-				y.SetInfo(j, i, typeItem, spriteItem);
+				tile.SetInfo(j, i, typeItem, spriteItem);
 			}
 		}
 		FilterItem();
@@ -818,13 +817,12 @@ public class GamePlayManager : MonoBehaviour {
 	/// never start a run.
 	/// </summary>
 	internal void SearchType(ref int[] prTypes) {
-		int rowTotal = setting.Width, columeTotal = setting.Height;
+		int rowTotal = setting.Width, columnTotal = setting.Height;
 		List<int> listRemoveItem = new List<int>();
 		int count = 0;
-		for (int j = 0; j < columeTotal; j++) {
+		for (int j = 0; j < columnTotal; j++) {
 			for (int i = 0; i < rowTotal; i++) {
-				int prRow = j * rowTotal + i;
-				int index = prRow;
+				int index = j * rowTotal + i;
 				int index1 = index + 1;
 				int index2 = index + 2;
 				if (i + 2 < rowTotal) {
@@ -853,11 +851,11 @@ public class GamePlayManager : MonoBehaviour {
 			}
 		}
 		for (int k = 0; k < rowTotal; k++) {
-			for (int j = 0; j < columeTotal; j++) {
+			for (int j = 0; j < columnTotal; j++) {
 				int index = j * rowTotal + k;
 				int index1 = index + rowTotal;
 				int index2 = index + 2 * rowTotal;
-				if (j + 2 < columeTotal) {
+				if (j + 2 < columnTotal) {
 					int type1 = prTypes[index];
 					int type2 = prTypes[index1];
 					int type3 = prTypes[index2];
@@ -866,10 +864,10 @@ public class GamePlayManager : MonoBehaviour {
 						listRemoveItem.Add(index);
 						listRemoveItem.Add(index1);
 						listRemoveItem.Add(index2);
-						for (int i = j + 3; i < columeTotal; i++) {
-							int itemRight = i * rowTotal + k;
-							if (prTypes[itemRight] == type1) {
-								listRemoveItem.Add(itemRight);
+						for (int i = j + 3; i < columnTotal; i++) {
+							int itemAbove = i * rowTotal + k;
+							if (prTypes[itemAbove] == type1) {
+								listRemoveItem.Add(itemAbove);
 								countSort++;
 							}
 							else {
@@ -882,8 +880,8 @@ public class GamePlayManager : MonoBehaviour {
 			}
 		}
 		for (int i = 0; i < listRemoveItem.Count; i++) {
-			int idItem = prTypes[listRemoveItem[i]];
-			if (idItem != -1) {
+			int type = prTypes[listRemoveItem[i]];
+			if (type != -1) {
 				prTypes[listRemoveItem[i]] = -1;
 				count++;
 			}
@@ -995,9 +993,9 @@ public class GamePlayManager : MonoBehaviour {
 	/// Scans from the last index, so it returns the top-most, then right-most, tile of that type,
 	/// or null when there is none.
 	/// </summary>
-	internal Item GetItem(int id) {
+	internal Item GetItem(int type) {
 		for (int i = ListItem.Length - 1; i >= 0; i--) {
-			if (ListItem[i].type == id) {
+			if (ListItem[i].type == type) {
 				return ListItem[i];
 			}
 		}

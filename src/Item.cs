@@ -16,7 +16,7 @@ public class Item : MonoBehaviour
 
     /// <summary>
     /// Marks the tile as used: hides the value badge, shrinks the tile to nothing over 0.25 s and
-    /// plays the burst effect. isEnable stays false until setEmpty refills the tile.
+    /// plays the burst effect. isEnable stays false until Refill refills the tile.
     /// </summary>
     internal void DisableItem()
     {
@@ -46,9 +46,9 @@ public class Item : MonoBehaviour
 	/// Refills the tile with a new type. The tile starts above the board and drops to row y in 0.2
 	/// s.
 	/// </summary>
-	internal void setEmpty(int prType, Sprite prSp, int defautValue = 1)
+	internal void Refill(int prType, Sprite prSp, int defaultValue = 1)
 	{
-		value = defautValue;
+		value = defaultValue;
 		// A value of 1 shows no badge. Higher values use spriteNumberValue[value - 1].
 		if (value == 1) {
 			spriteValue.gameObject.SetActive (false);
