@@ -63,7 +63,6 @@ public class GamePlayAction : MonoBehaviour
   {
     // Static fields keep their values across scene loads in Unity, so each battle resets them
     // here.
-    Instance = null;
     Instance = this;
 
     countTime = 0;
@@ -84,8 +83,6 @@ public class GamePlayAction : MonoBehaviour
       imgListVp[i].enabled = false;
     }
 
-    countBoss = 3;
-    countPlayer = 3;
     coin = 0;
 
     txtValue.text = "+200";
@@ -185,17 +182,15 @@ public class GamePlayAction : MonoBehaviour
 
   internal void CancelChangeColor()
   {
-    Image imgSkill = posAction.progress;
     // Resetting to white means stopping the flash never leaves the bar gray.
-    posAction.bgSkill.color = posAction.progressSkill.color = imgSkill.color = Color.white;
+    posAction.bgSkill.color = posAction.progressSkill.color = posAction.progress.color = Color.white;
     CancelInvoke("ChangeColor");
   }
   bool isWhite = true;
   private void ChangeColor()
   {
-    Image imgSkill = posAction.progress;
     // Alternates gray and white on every call. The repeat rate is 0.5 s.
-    posAction.bgSkill.color = posAction.progressSkill.color = imgSkill.color = isWhite ? Color.gray : Color.white;
+    posAction.bgSkill.color = posAction.progressSkill.color = posAction.progress.color = isWhite ? Color.gray : Color.white;
     isWhite = !isWhite;
   }
 
