@@ -223,7 +223,6 @@ public class ListItemAction : MonoBehaviour
         {
             yield break;
         }
-        var isPlayer = GamePlayManager.isPlayer;
         GamePlayAction.Instance.StartCoroutine(GamePlayAction.Instance.ChangeNo(valueSkill));
         // ExeAction cleared this flag, so the attack follows only after it is set again.
         yield return new WaitUntil(()=>GamePlayAction.isActionSkill);
