@@ -128,7 +128,7 @@ public class TeamPos : MonoBehaviour
             GamePlayAction.Instance.ChangeStatePos();
             StartCoroutine(SetPokiDie());
         }
-        progress.fillAmount = (float)Hp / (float)info.Hp;
+        progress.fillAmount = (float)Hp / info.Hp;
     }
 
     /// <summary>
@@ -138,7 +138,7 @@ public class TeamPos : MonoBehaviour
     internal void SetNo(int value)
     {
         No += value;
-        progressSkill.fillAmount = ((float)No) / 100f;
+        progressSkill.fillAmount = No / 100f;
         if (No >= 100 && KhoaSkill == 0)
         {
             No = 0;
@@ -188,8 +188,7 @@ public class TeamPos : MonoBehaviour
                 break;
         }
         // InitSkill receives the enum member's name, so renaming a member changes this string.
-        string skill = typeSkill.ToString();
-        EffSkill.Instance.InitSkill(this, skill);
+        EffSkill.Instance.InitSkill(this, typeSkill.ToString());
     }
 
     /// <summary>
