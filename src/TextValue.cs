@@ -13,7 +13,6 @@ public class TextValue : MonoBehaviour {
     void Start()
     {
         // Start replaces the static list, so the pool belongs to the most recent instance.
-        Instance = null;
         Instance = this;
         listText = new List<TypeValue>();
         txtValue.text = string.Empty;
@@ -28,8 +27,7 @@ public class TextValue : MonoBehaviour {
             TypeValue tv = listText[i];
             if(tv.type < 0)
             {
-                TypeValue temp = listText[i];
-                temp.txt.text = "+" + count;
+                tv.txt.text = "+" + count;
                 tv.value = count;
                 tv.type = type;
                 tv.txt.transform.position = prItem.transform.position;
