@@ -7,20 +7,19 @@ public class YourTurn : MonoBehaviour {
     Vector3 Pos0 = new Vector3(-6f, 6f), Pos1 = new Vector3(-1f, 6f), Pos2 = new Vector3(6f, 6f);
 
 	void Awake () {
-        Instance = null;
         Instance = this;
 	}
 
     internal void Show(GameObject goClock, bool isStart = false)
     {
-        StartCoroutine(StartGame(goClock, isStart));
+        StartCoroutine(ShowBanner(goClock, isStart));
     }
 
     /// <summary>
     /// The banner slides in from Pos0 to Pos1 in 0.2 s, holds for 0.9 s and leaves for Pos2 in 0.1
     /// s. The clock and the turn or game start happen only after it leaves.
     /// </summary>
-    private IEnumerator StartGame(GameObject goClock, bool isStart)
+    private IEnumerator ShowBanner(GameObject goClock, bool isStart)
     {
         // The action background is enabled before the 0.5 s wait.
         GamePlayManager.Instance.bgPanelAction.enabled = true;
