@@ -73,7 +73,7 @@ public class PanelComplete : MonoBehaviour
                 var energy = int.Parse(DataGamePlay.elementLevel.Attribute("nangluong").Value);
                 // If ChangeNangLuong refuses the deduction, the game goes to Main instead of
                 // Loading.
-                if (PlayerManager.Instance.ChangeNangLuong(-(int)energy))
+                if (PlayerManager.Instance.ChangeNangLuong(-energy))
                 {
                     SceneManager.LoadScene("Loading");
                 }
@@ -90,7 +90,7 @@ public class PanelComplete : MonoBehaviour
         btnAgain.onClick.AddListener(delegate {
             DataGamePlay.SetStateSelectLevel(false);
             var energy = int.Parse(DataGamePlay.elementLevel.Attribute("nangluong").Value);
-            if (PlayerManager.Instance.ChangeNangLuong(-(int)energy))
+            if (PlayerManager.Instance.ChangeNangLuong(-energy))
             {
                 SceneManager.LoadScene("Loading");
             }
