@@ -40,7 +40,6 @@ public class FossilElement : MonoBehaviour
     {
         // ItemFossil.Start subscribes to this Instance, so it must be set before any grid item
         // starts.
-        Instance = null;
         Instance = this;
 
         txtPercent.text = txtMsg.text = txtPrice.text = string.Empty;

@@ -25,7 +25,6 @@ public class GridMyTeam : MonoBehaviour
 
     void Awake()
     {
-        Instance = null;
         Instance = this;
         imgDrag.enabled = false;
         // The sibling index is recorded once, at Awake.

@@ -27,7 +27,6 @@ public class MyTeamManager : MonoBehaviour
     {
         // Instance must be set before ResetPos, because ResetPos reads
         // MyTeamManager.Instance.hits.
-        Instance = null;
         Instance = this;
         idSib = this.transform.GetSiblingIndex();
         Pos1.ResetPos();

@@ -32,7 +32,6 @@ public class UpgradeLevel : MonoBehaviour {
 	public int dmaxExp;
 	public int dlevel;
 	void Awake(){
-		Instance = null;
 		Instance = this;
 		btnUpgrade.SetActive (false);
 	}

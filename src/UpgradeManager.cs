@@ -33,7 +33,6 @@ public class UpgradeManager : MonoBehaviour {
 	internal StateUpgrade state = StateUpgrade.FossilElement;
 
 	void Awake(){
-		Instance = null;
 		Instance = this;
 		// Static, so an upgrade left unfinished by a scene change must not lock the tabs.
 		isBusy = false;
