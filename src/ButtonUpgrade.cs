@@ -23,7 +23,7 @@ public class ButtonUpgrade : MonoBehaviour
         var hit = Physics2D.OverlapPoint(pos);
         // True only while the pointer is still over this collider, so releasing outside the button
         // cancels the upgrade.
-        isClick = hit && hit.gameObject == gameObject ? true : false;
+        isClick = hit && hit.gameObject == gameObject;
         transform.localScale = Vector3.one * (isClick ? 1.05f : 1f);
     }
     void OnMouseUp()

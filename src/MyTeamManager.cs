@@ -79,7 +79,7 @@ public class MyTeamManager : MonoBehaviour
         int count = param.info.Star;
         for (int i = 0; i < imgStars.Length; i++)
         {
-            imgStars[i].enabled = i < count ? true : false;
+            imgStars[i].enabled = i < count;
         }
 
         // The old highlight is cleared before the new one is set, so only one item shows as

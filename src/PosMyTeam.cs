@@ -61,7 +61,7 @@ public class PosMyTeam : MonoBehaviour
         countStar = pr.info.Star;
         for (int i = 0; i < stars.Length; i++)
         {
-            stars[i].enabled = i < countStar ? true : false;
+            stars[i].enabled = i < countStar;
         }
 
         type = pr.info.Type + string.Empty;
@@ -332,7 +332,7 @@ public class PosMyTeam : MonoBehaviour
         countStar = item.info.Star;
         for (int i = 0; i < stars.Length; i++)
         {
-            stars[i].enabled = i < countStar ? true : false;
+            stars[i].enabled = i < countStar;
         }
 
         type = item.info.Type + string.Empty;
