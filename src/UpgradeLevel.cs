@@ -48,20 +48,20 @@ public class UpgradeLevel : MonoBehaviour {
 		StartCoroutine (ExeProgress ());
 	}
 	IEnumerator ExeProgress(){
-		int value = 0;
+		int spriteIndex = 0;
 		// Gold is taken before the animation; Success runs only after it finishes.
 		PlayerManager.Instance.ChangeCoin (-price);
 
 		// Five frames step the sprite index from 1, wrapping at spriteProgress.Length, so 3
 		// sprites give 1,2,0,1,2. Sprite 0 is scaled 1.15 and sprite 1 is scaled 1.07.
 		for (int i = 0; i < 5; i++) {
-			value++;
-			if (value >= spriteProgress.Length) {
-				value = 0;
+			spriteIndex++;
+			if (spriteIndex >= spriteProgress.Length) {
+				spriteIndex = 0;
 			}
 			for (int j = 0; j < imgProgress.Length; j++) {
-				imgProgress [j].sprite = spriteProgress [value];
-				float delScale = value == 0 ? 1.15f : value == 1 ? 1.07f : 1f;
+				imgProgress [j].sprite = spriteProgress [spriteIndex];
+				float delScale = spriteIndex == 0 ? 1.15f : spriteIndex == 1 ? 1.07f : 1f;
 				imgProgress [j].transform.localScale = Vector3.one * delScale;
 				yield return new WaitForSeconds (0.03f);
 			}
@@ -101,7 +101,6 @@ public class UpgradeLevel : MonoBehaviour {
 		ShowHit();
 	}
 	internal void PlusTarget(){
-		bonusExp = 0;
 		// Price is 70% of the summed feed exp, rounded: 25+25+30 = 80 gives 56.
 		bonusExp = (Pos1.isCheck ? Pos1.cls.exp : 0) + (Pos2.isCheck ? Pos2.cls.exp : 0) + (Pos3.isCheck ? Pos3.cls.exp : 0);
 		price = Mathf.RoundToInt (bonusExp * 0.7f);
