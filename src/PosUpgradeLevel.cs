@@ -94,7 +94,7 @@ public class PosUpgradeLevel : MonoBehaviour {
 		isCheck = false;
 		level = 0;
 		UpgradeLevel.Instance.ShowHit ();
-		UpgradeLevel.Instance.IsEmptyPos ();
+		UpgradeLevel.Instance.ShowUpgradeIfAnyFeed ();
 		UpgradeManager.Instance.check.SetActive (false);
 		cls = null;
 	}

@@ -72,7 +72,7 @@ public class UpgradeLevel : MonoBehaviour {
 		txtMsg.text = "Success!";
 	}
 
-	internal void IsEmptyPos(){
+	internal void ShowUpgradeIfAnyFeed(){
 		btnUpgrade.SetActive (!(!Pos1.isCheck && !Pos2.isCheck && !Pos3.isCheck));
 	}
 		/// <summary>
