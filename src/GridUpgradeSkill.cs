@@ -81,7 +81,6 @@ public class GridUpgradeSkill : MonoBehaviour {
 		}
 		List<ItemUpgradeSkill> lstOne = new List<ItemUpgradeSkill> ();
 		List<ItemUpgradeSkill> lstTwo = new List<ItemUpgradeSkill> ();
-		GridLayoutGroup glg = contentFossil.GetComponent<GridLayoutGroup> ();
 
 
 		// Layout is switched off while siblings move and back on at the end, so each grid arranges
@@ -169,8 +168,6 @@ public class GridUpgradeSkill : MonoBehaviour {
 			lstOne = contentFossil.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
 			lstTwo = contentPoki.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
 			filterAtk = false;
-			btnLevel.GetComponent<Image>().sprite = spritebtnSelect;
-			btnLevel.GetComponent<RectTransform>().sizeDelta = new Vector2(120f,110);
 				
 			break;
 		case 5:
@@ -179,8 +176,6 @@ public class GridUpgradeSkill : MonoBehaviour {
 			lstOne = contentFossil.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
 			lstTwo = contentPoki.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
 			filterAtk = true;
-			btnAtk.GetComponent<Image>().sprite = spritebtnSelect;
-			btnAtk.GetComponent<RectTransform>().sizeDelta = new Vector2(120f,110);
 			break;
 		default:
 			break;
@@ -204,9 +199,8 @@ public class GridUpgradeSkill : MonoBehaviour {
 			e.transform.SetAsLastSibling ();
 			e.gameObject.SetActive (true);
 		}
-		GridLayoutGroup glgPoki = contentFossil.GetComponent<GridLayoutGroup> ();
 
-		contentPoki.GetComponent<GridLayoutGroup>().enabled =  glgPoki.enabled = true;
+		contentPoki.GetComponent<GridLayoutGroup>().enabled =  contentFossil.GetComponent<GridLayoutGroup>().enabled = true;
 		// Resets both content panels to position zero.
 		contentFossil.transform.localPosition = contentPoki.transform.localPosition = Vector3.zero;
 	}
