@@ -79,8 +79,8 @@ public class GridUpgradeSkill : MonoBehaviour {
 			btnAtk.GetComponent<Image> ().sprite = spritebtnNormal;
 			btnAtk.GetComponent<RectTransform> ().sizeDelta = new Vector2 (110f, 89f);
 		}
-		List<ItemUpgradeSkill> lstOne = new List<ItemUpgradeSkill> ();
-		List<ItemUpgradeSkill> lstTwo = new List<ItemUpgradeSkill> ();
+		List<ItemUpgradeSkill> lstFossil = new List<ItemUpgradeSkill> ();
+		List<ItemUpgradeSkill> lstPoki = new List<ItemUpgradeSkill> ();
 
 
 		// Layout is switched off while siblings move and back on at the end, so each grid arranges
@@ -94,14 +94,14 @@ public class GridUpgradeSkill : MonoBehaviour {
 			for(int i = 0;i < count;i++){
 				ItemUpgradeSkill itemSkill = contentFossil.GetChild (i).GetComponent<ItemUpgradeSkill> ();
 				if (!itemSkill.isDisable)
-						lstOne.Add (itemSkill);
+						lstFossil.Add (itemSkill);
 				else
 					itemSkill.gameObject.SetActive (false);
 			}
 			for(int i = 0;i < countPoki;i++){
 				ItemUpgradeSkill itemSkill = contentPoki.GetChild (i).GetComponent<ItemUpgradeSkill> ();
 				if (!itemSkill.isDisable)
-					lstTwo.Add (itemSkill);
+					lstPoki.Add (itemSkill);
 				else
 					itemSkill.gameObject.SetActive (false);
 			}
@@ -112,14 +112,14 @@ public class GridUpgradeSkill : MonoBehaviour {
 			for(int i = 0;i < count;i++){
 				ItemUpgradeSkill itemSkill = contentFossil.GetChild (i).GetComponent<ItemUpgradeSkill> ();
 				if (!itemSkill.isDisable && itemSkill.type == 1)
-					lstOne.Add (itemSkill);
+					lstFossil.Add (itemSkill);
 				else
 					itemSkill.gameObject.SetActive (false);
 			}
 			for(int i = 0;i < countPoki;i++){
 				ItemUpgradeSkill itemSkill = contentPoki.GetChild (i).GetComponent<ItemUpgradeSkill> ();
 				if (!itemSkill.isDisable && itemSkill.type == 1)
-					lstTwo.Add (itemSkill);
+					lstPoki.Add (itemSkill);
 				else
 					itemSkill.gameObject.SetActive (false);
 			}
@@ -130,14 +130,14 @@ public class GridUpgradeSkill : MonoBehaviour {
 			for(int i = 0;i < count;i++){
 				ItemUpgradeSkill itemSkill = contentFossil.GetChild (i).GetComponent<ItemUpgradeSkill> ();
 				if (!itemSkill.isDisable && itemSkill.type == 2)
-					lstOne.Add (itemSkill);
+					lstFossil.Add (itemSkill);
 				else
 					itemSkill.gameObject.SetActive (false);
 			}
 			for(int i = 0;i < countPoki;i++){
 				ItemUpgradeSkill itemSkill = contentPoki.GetChild (i).GetComponent<ItemUpgradeSkill> ();
 				if (!itemSkill.isDisable && itemSkill.type == 2)
-					lstTwo.Add (itemSkill);
+					lstPoki.Add (itemSkill);
 				else
 					itemSkill.gameObject.SetActive (false);
 			}
@@ -148,14 +148,14 @@ public class GridUpgradeSkill : MonoBehaviour {
 			for(int i = 0;i < count;i++){
 				ItemUpgradeSkill itemSkill = contentFossil.GetChild (i).GetComponent<ItemUpgradeSkill> ();
 				if (!itemSkill.isDisable && itemSkill.type == 3)
-					lstOne.Add (itemSkill);
+					lstFossil.Add (itemSkill);
 				else
 					itemSkill.gameObject.SetActive (false);
 			}
 			for(int i = 0;i < countPoki;i++){
 				ItemUpgradeSkill itemSkill = contentPoki.GetChild (i).GetComponent<ItemUpgradeSkill> ();
 				if (!itemSkill.isDisable && itemSkill.type == 3)
-					lstTwo.Add (itemSkill);
+					lstPoki.Add (itemSkill);
 				else
 					itemSkill.gameObject.SetActive (false);
 			}
@@ -165,16 +165,16 @@ public class GridUpgradeSkill : MonoBehaviour {
 			btnLevel.GetComponent<RectTransform>().sizeDelta = new Vector2(120f,110);
 			// Without includeInactive, GetComponentsInChildren returns active items only, so
 			// sorting keeps the current type filter.
-			lstOne = contentFossil.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
-			lstTwo = contentPoki.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
+			lstFossil = contentFossil.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
+			lstPoki = contentPoki.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
 			filterAtk = false;
 				
 			break;
 		case 5:
 			btnAtk.GetComponent<Image>().sprite = spritebtnSelect;
 			btnAtk.GetComponent<RectTransform>().sizeDelta = new Vector2(120f,110);
-			lstOne = contentFossil.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
-			lstTwo = contentPoki.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
+			lstFossil = contentFossil.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
+			lstPoki = contentPoki.GetComponentsInChildren<ItemUpgradeSkill> ().ToList ();
 			filterAtk = true;
 			break;
 		default:
@@ -184,9 +184,9 @@ public class GridUpgradeSkill : MonoBehaviour {
 		// Fossils always sort by level, descending; creatures sort by atk or hp per filterAtk.
 		// OrderByDescending is stable, so ties keep their old order. The attributes must parse as
 		// integers.
-		var queLevel = lstOne.OrderByDescending(x => int.Parse(
+		var queLevel = lstFossil.OrderByDescending(x => int.Parse(
 			x.element.Attribute ("level").Value));
-		var quePoki = lstTwo.OrderByDescending(x => filterAtk ? int.Parse(
+		var quePoki = lstPoki.OrderByDescending(x => filterAtk ? int.Parse(
 			x.element.Attribute ("atk").Value) : int.Parse(x.element.Attribute ("hp").Value));
 		
 		// Moving each item to the end in sorted order rebuilds the sibling order. Hidden items
