@@ -7,19 +7,18 @@ public class GridFossilElement : MonoBehaviour
 
     public RectTransform content;
 
-    GameObject itemGridLevel;
+    GameObject itemPrefab;
     void Init()
     {
         // The grid is built from the fossil file only once; later calls re-read each existing
         // child from its own element.
-        int count = content.childCount;
-        itemGridLevel = Resources.Load<GameObject>("Prefabs/ItemFossil");
+        itemPrefab = Resources.Load<GameObject>("Prefabs/ItemFossil");
 
         if (content.childCount == 0)
         {
             foreach (XElement elm in DataManager.docFossil.Root.Elements())
             {
-                GameObject item = Instantiate(itemGridLevel);
+                GameObject item = Instantiate(itemPrefab);
                 item.transform.parent = content;
                 item.transform.localScale = Vector3.one;
                 item.SendMessage("SetInit", elm, SendMessageOptions.DontRequireReceiver);
@@ -29,7 +28,7 @@ public class GridFossilElement : MonoBehaviour
                 if (PlayerPrefs.GetInt(GlobalGame.STATE_TUT_FOSSIL) == 1 &&
                     int.Parse(elm.Attribute("count").Value) >= 3)
                 {
-                    GameObject itemClone = Instantiate(itemGridLevel);
+                    GameObject itemClone = Instantiate(itemPrefab);
                     itemClone.transform.parent = UpgradeManager.Instance.tutFossil.transform;
                     // First sibling so the clone draws beneath the rest of the tutorial overlay.
                     itemClone.transform.SetAsFirstSibling();

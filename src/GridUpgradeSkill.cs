@@ -11,7 +11,7 @@ using System.Linq;
 public class GridUpgradeSkill : MonoBehaviour {
 	public RectTransform contentFossil;
 	public RectTransform contentPoki;
-	GameObject itemGridLevel;
+	GameObject itemPrefab;
 	public Button btnLeaf;
 	public Button btnWater;
 	public Button btnFire;
@@ -214,7 +214,7 @@ public class GridUpgradeSkill : MonoBehaviour {
 		int countPoki = 0;
 		int cntFoss = contentFossil.childCount;
 		int cntPoki = contentPoki.childCount;
-		itemGridLevel = Resources.Load<GameObject> ("Prefabs/ItemUpgradeSkill");
+		itemPrefab = Resources.Load<GameObject> ("Prefabs/ItemUpgradeSkill");
 
 		foreach (XElement element in DataManager.docFossil.Root.Elements()) {
 			// Fossils with a count of "0" get no entry.
@@ -223,7 +223,7 @@ public class GridUpgradeSkill : MonoBehaviour {
 				if (count < cntFoss) {
 					item = contentFossil.GetChild (count).gameObject;
 				} else {
-					item = GameObject.Instantiate (itemGridLevel);
+					item = GameObject.Instantiate (itemPrefab);
 					// Reparenting keeps world scale, so local scale is reset to 1.
 					item.transform.parent = contentFossil;
 					item.transform.localScale = new Vector3 (1, 1, 1);
@@ -240,7 +240,7 @@ public class GridUpgradeSkill : MonoBehaviour {
 			if (countPoki < cntPoki) {
 				item = contentPoki.GetChild (countPoki).gameObject;
 			} else {
-				item = GameObject.Instantiate (itemGridLevel);
+				item = GameObject.Instantiate (itemPrefab);
 				item.transform.parent = contentPoki;
 				item.transform.localScale = new Vector3 (1, 1, 1);
 			}
