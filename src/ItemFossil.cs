@@ -14,7 +14,7 @@ public class ItemFossil : MonoBehaviour
     public Text txtLevel;
     internal int count;
     internal int type;
-    internal int countLevel;
+    internal int level;
 
     public bool isTut;
     public GameObject root;
@@ -54,9 +54,9 @@ public class ItemFossil : MonoBehaviour
         count = int.Parse(element.Attribute("count").Value);
 
         txtCount.text = "x" + count;
-        countLevel = int.Parse(element.Attribute("level").Value);
+        level = int.Parse(element.Attribute("level").Value);
         type = int.Parse(element.Attribute("type").Value);
-        txtLevel.text = countLevel + string.Empty;
+        txtLevel.text = level + string.Empty;
         var loadImage = Resources.Load<Sprite>("Images/Texture/" + element.Attribute("id").Value);
         imgFossil.sprite = loadImage;
 
@@ -64,7 +64,7 @@ public class ItemFossil : MonoBehaviour
         // combined further.
         gameObject.SetActive(count != 0);
         if (GetComponent<Button>())
-            GetComponent<Button>().interactable = countLevel != 6;
+            GetComponent<Button>().interactable = level != 6;
     }
     void Update()
     {

@@ -18,7 +18,7 @@ public class PosFossil : MonoBehaviour
         isCheck = true;
         img.enabled = true;
         img.sprite = pr.imgFossil.sprite;
-        level = pr.countLevel;
+        level = pr.level;
         txtLevel.text = "Level: " + level;
         // The count is lowered only in memory; the file is written later by ResetPos or left
         // untouched if Restore puts it back.
