@@ -57,8 +57,7 @@ public class ItemFossil : MonoBehaviour
         level = int.Parse(element.Attribute("level").Value);
         type = int.Parse(element.Attribute("type").Value);
         txtLevel.text = level + string.Empty;
-        var loadImage = Resources.Load<Sprite>("Images/Texture/" + element.Attribute("id").Value);
-        imgFossil.sprite = loadImage;
+        imgFossil.sprite = Resources.Load<Sprite>("Images/Texture/" + element.Attribute("id").Value);
 
         // Items with no stock are hidden. Level 6 items can't be clicked, so they can't be
         // combined further.

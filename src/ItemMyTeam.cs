@@ -22,7 +22,7 @@ public class ItemMyTeam : MonoBehaviour
 
     void Start()
     {
-        ClickItem += new ActionClickItemMyTeam(MyTeamManager.Instance.ClickItem);
+        ClickItem += MyTeamManager.Instance.ClickItem;
         GetComponent<Button>().onClick.AddListener(() => {
             ClickItem(this);
         });
@@ -111,8 +111,7 @@ public class ItemMyTeam : MonoBehaviour
         string path = "Images/Texture/item_" + type;
         imgType.sprite = Resources.Load<Sprite>(path);
 
-        Sprite spr = Resources.Load<Sprite>(GlobalGame.pathItemPoki + info.Path + "/" + info.Id);
-        img.sprite = spr;
+        img.sprite = Resources.Load<Sprite>(GlobalGame.pathItemPoki + info.Path + "/" + info.Id);
 
         // A saved slot is restored only when the id matches and state is 1, and only if no other
         // slot already holds this id. This keeps one creature from filling two slots.

@@ -119,8 +119,7 @@ public class ItemUpgradeLevel : MonoBehaviour
 		if (!isDown)
 			return;
 		isDown = false;
-		PokiInfo pr = DataManager.ConvertXMLToPoki (element);
-				TutPokiInfo.Instance.SetValue (pr, false);
+				TutPokiInfo.Instance.SetValue (DataManager.ConvertXMLToPoki (element), false);
 
 		}
 }
