@@ -181,16 +181,16 @@ public class PosMyTeam : MonoBehaviour
     /// </summary>
     private void SwapItem(PosMyTeam pos)
     {
-        ItemMyTeam temp = pos.cls;
-        ItemMyTeam temp1 = this.cls;
+        ItemMyTeam otherItem = pos.cls;
+        ItemMyTeam ownItem = this.cls;
 
         pos.Restore();
         Restore();
-        MyTeamManager.Instance.itemSelect = temp1;
+        MyTeamManager.Instance.itemSelect = ownItem;
         pos.OnClick(true);
-        if (temp)       
+        if (otherItem)       
         {
-            MyTeamManager.Instance.itemSelect = temp;
+            MyTeamManager.Instance.itemSelect = otherItem;
             this.OnClick(true);
         }
 
