@@ -176,8 +176,8 @@ public class GridUpgradeLevel : MonoBehaviour
                 break;
         }
         // Descending order with SetAsLastSibling in turn puts the highest value first in the grid.
-        var aso = items.OrderByDescending(x => filterAtk ? int.Parse(x.element.Attribute("atk").Value) : int.Parse(x.element.Attribute("hp").Value));
-        foreach (var item in aso)
+        var sorted = items.OrderByDescending(x => filterAtk ? int.Parse(x.element.Attribute("atk").Value) : int.Parse(x.element.Attribute("hp").Value));
+        foreach (var item in sorted)
         {
             item.transform.SetAsLastSibling();
             item.gameObject.SetActive(true);
