@@ -43,7 +43,7 @@ public class GridMyTeam : MonoBehaviour
         var max = content.childCount;
         int id = 0;
         itemGridMyTeam = Resources.Load<GameObject>("Prefabs/ItemMyTeam");
-        var doc2 = DataManager.docPoki.Root;
+        var pokiRoot = DataManager.docPoki.Root;
         foreach (var ele1 in DataManager.docPlayerInfo.Root.Element("MyTeam").Elements())
         {
             if (ele1.Name == ("Pos1"))
@@ -63,7 +63,7 @@ public class GridMyTeam : MonoBehaviour
                 idPokiPos[2] = ele1.Attribute("id").Value;
             }
         }
-        foreach (var ele1 in doc2.Elements("Poki"))
+        foreach (var ele1 in pokiRoot.Elements("Poki"))
         {
             GameObject go;
             // Existing children are reused first, and new ones are instantiated only past the
@@ -100,7 +100,7 @@ public class GridMyTeam : MonoBehaviour
 
 
         int sIndex = 0;
-        int which = 1;
+        int step = 1;
         // Element filters (0-3) and sorts (4-5) reset only their own group, so one element button
         // and one sort button can be highlighted together.
         if (filter != 4 && filter != 5)
@@ -181,11 +181,11 @@ public class GridMyTeam : MonoBehaviour
                 // Only the active items, those kept by the current element filter, are moved, into
                 // the first list.Count sibling slots.
                 sIndex = sortHP ? 0 : list.Count - 1;
-                which = sortHP ? 1 : -1;
+                step = sortHP ? 1 : -1;
                 foreach (var item in list.OrderByDescending(x => x.info.Hp))
                 {
                     item.transform.SetSiblingIndex(sIndex);
-                    sIndex += which;
+                    sIndex += step;
                 }
 
                 break;
@@ -205,11 +205,11 @@ public class GridMyTeam : MonoBehaviour
                 }
                 // Same toggle as the HP sort, keyed on Atk.
                 sIndex = sortAtk ? 0 : list.Count - 1;
-                which = sortAtk ? 1 : -1;
+                step = sortAtk ? 1 : -1;
                 foreach (var item in list.OrderByDescending(x => x.info.Atk))
                 {
                     item.transform.SetSiblingIndex(sIndex);
-                    sIndex += which;
+                    sIndex += step;
                 }
                 break;
             default:
