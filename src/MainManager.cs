@@ -18,7 +18,6 @@ public class MainManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-        Instance = null;
 		Instance = this;
         audioSource = GetComponent<AudioSource>();
         // Scrolls the background 1280 units down over 17 seconds, repeating.

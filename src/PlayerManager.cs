@@ -37,7 +37,6 @@ public class PlayerManager : MonoBehaviour
     int countTime = 0;
     private void Awake()
     {
-        Instance = null;
         Instance = this;
 
         audioSource = GetComponent<AudioSource>();

@@ -18,7 +18,6 @@ public class StageLevelManager : MonoBehaviour
 
 	void Awake()
 	{
-		Instance = null;
 		Instance = this;
 	}
 
