@@ -23,7 +23,7 @@ public class ButtonStartGame : MonoBehaviour {
         Collider2D col = Physics2D.OverlapPoint(location);
         // OverlapPoint returns a single collider, so an overlapping collider can stand in for this
         // one.
-        isClick = (col && col.gameObject == gameObject) ? true : false;
+        isClick = col && col.gameObject == gameObject;
         transform.localScale = Vector3.one * (isClick ? 1.05f : 1f);
     }
 
@@ -40,7 +40,7 @@ public class ButtonStartGame : MonoBehaviour {
             TutMessage.Instance.ShowTut(str, false);
             int levelMax = info.MaxLevel;
             // The new entry starts at state 0, exp 0 and level 0.
-            XElement xePokidex, xePoki = new XElement("Poki", new XAttribute("state", 0), new XAttribute("id", info.Id),
+            XElement xePoki = new XElement("Poki", new XAttribute("state", 0), new XAttribute("id", info.Id),
                 new XAttribute("des", info.Des), new XAttribute("star", info.Star), new XAttribute("next", info.IdNext),
                 new XAttribute("path", info.Path), new XAttribute("type", info.Type), new XAttribute("hp", info.Hp),
                 new XAttribute("bonusHp", info.BonusHP), new XAttribute("atk", info.Atk), new XAttribute("bonusAtk", info.BonusAtk),

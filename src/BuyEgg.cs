@@ -45,7 +45,7 @@ public class BuyEgg : MonoBehaviour {
         eff.transform.localPosition = new Vector3(-350,-1000,0);
 		LTBezierPath path = new LTBezierPath(new Vector3[] { new Vector3(-350,-1000,0), new Vector3(0,300,0), new Vector3(200,-460,0), new Vector3(20,40,0) });
 		imgEgg.enabled = true;
-		LeanTween.moveLocal(eff.gameObject.gameObject, path.pts, 1f).setOrientToPath(false).setEase(LeanTweenType.easeInOutQuad).setOnComplete(() =>
+		LeanTween.moveLocal(eff.gameObject, path.pts, 1f).setOrientToPath(false).setEase(LeanTweenType.easeInOutQuad).setOnComplete(() =>
 		{
 			imgLight1.enabled = imgLight2.enabled = true;
 			LeanTween.rotate(imgLight1.gameObject, new Vector3(0,0,-180), 4f).setLoopType(LeanTweenType.linear);

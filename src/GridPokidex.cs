@@ -137,14 +137,13 @@ public class GridPokidex : MonoBehaviour
             if (info.state == 0)
             {
                 itemPoki.isActivate = false;
-                itemPoki.imgType.sprite = spriteType[(3)];
+                itemPoki.imgType.sprite = spriteType[3];
             }
             else
             {
                 // Type is 1-based here: Type 1..3 uses spriteType[0..2].
-                int iD = (info.Type);
                 itemPoki.isActivate = true;
-                itemPoki.imgType.sprite = spriteType[iD - 1];
+                itemPoki.imgType.sprite = spriteType[info.Type - 1];
                 itemPoki.imgPoki.sprite = Resources.Load<Sprite>(GlobalGame.pathItemPoki + info.Path + "/" + info.Id);
                 itemPoki.path = info.Path;
             }
@@ -298,7 +297,7 @@ public class GridPokidex : MonoBehaviour
         content.localPosition = Vector3.zero;
         for (int i = 0; i < content.childCount; i++)
         {
-            content.GetChild(i).gameObject.SetActive(id == 0 ? true : content.GetChild(i).GetComponent<ItemPokidex>().info.Type == id);
+            content.GetChild(i).gameObject.SetActive(id == 0 || content.GetChild(i).GetComponent<ItemPokidex>().info.Type == id);
         }
     }
 }

@@ -68,7 +68,7 @@ public class ItemShop : MonoBehaviour {
         txtPrice.text = price + (prElement.Parent.Name.ToString() == "Gem" ? " $" : string.Empty);
         value = int.Parse(prElement.Attribute("value").Value);
         txtValue.text = value + string.Empty;
-        saleoff = float.Parse(prElement.Attribute("saleoff").Value); ;
+        saleoff = float.Parse(prElement.Attribute("saleoff").Value);
         imgBonus.enabled = saleoff > 0;
         if (saleoff > 0)
         {

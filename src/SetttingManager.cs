@@ -30,8 +30,8 @@ public class SetttingManager : MonoBehaviour {
 		});
 
 		// Only a stored 1 means on. A missing key reads as 0, which means off.
-		SoundFX = PlayerPrefs.GetInt("SoundFX")==1?true:false;
-		BGM = PlayerPrefs.GetInt("BGM")==1?true:false;
+		SoundFX = PlayerPrefs.GetInt("SoundFX")==1;
+		BGM = PlayerPrefs.GetInt("BGM")==1;
 
 		SetBGM(BGM);
 		SetSound(SoundFX);
