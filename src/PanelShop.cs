@@ -33,14 +33,14 @@ public class PanelShop : MonoBehaviour
 
         txtMisc.text = txtGold.text = txtGem.text = txtEnergy.text = txtEgg.text = string.Empty;
 
-        // MISC cannot be clicked, but FitterItem(MISC) still selects it when called from code.
+        // MISC cannot be clicked, but FilterItem(MISC) still selects it when called from code.
         btnMisc.interactable = false;
 
-        btnEnergy.onClick.AddListener(() => { FitterItem(ENERGY); });
-        btnGem.onClick.AddListener(() => { FitterItem(GEM); });
-        btnGold.onClick.AddListener(() => { FitterItem(GOLD); });
-        btnEgg.onClick.AddListener(() => { FitterItem(EGG); });
-        btnMisc.onClick.AddListener(() => { FitterItem(MISC); });
+        btnEnergy.onClick.AddListener(() => { FilterItem(ENERGY); });
+        btnGem.onClick.AddListener(() => { FilterItem(GEM); });
+        btnGold.onClick.AddListener(() => { FilterItem(GOLD); });
+        btnEgg.onClick.AddListener(() => { FilterItem(EGG); });
+        btnMisc.onClick.AddListener(() => { FilterItem(MISC); });
 
         btnShowAdsVideo.onClick.AddListener(() => { });
 
@@ -68,10 +68,10 @@ public class PanelShop : MonoBehaviour
         }
 
         // The GEM tab is selected by default after all items exist.
-        FitterItem(GEM);
+        FilterItem(GEM);
     }
 
-    internal void FitterItem(string pr)
+    internal void FilterItem(string pr)
     {
         PlayerManager.PlaySoundButton();
         txtMisc.text = txtGold.text = txtGem.text = txtEnergy.text = txtEgg.text = string.Empty;

@@ -132,21 +132,21 @@ public class PlayerManager : MonoBehaviour
             if (panelShop.gameObject.activeSelf)
                 return;
             panelShop.gameObject.SetActive(true);
-            panelShop.FitterItem("ENERGY");        
+            panelShop.FilterItem("ENERGY");        
         });
         btnCoin.onClick.AddListener(() =>
         {
             if (panelShop.gameObject.activeSelf)
                 return;
             panelShop.gameObject.SetActive(true);
-            panelShop.FitterItem("GOLD");
+            panelShop.FilterItem("GOLD");
         });
         btnDiamond.onClick.AddListener(() =>
         {
             if (panelShop.gameObject.activeSelf)
                 return;
             panelShop.gameObject.SetActive(true);
-            panelShop.FitterItem("GEM");
+            panelShop.FilterItem("GEM");
         });
     }
 
