@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 /// <summary>
-/// Plays the egg-hatch animation and draws a unit using odds set by the egg tier in value.
+/// Plays the egg-hatch animation and draws a unit using odds set by the egg tier in eggId.
 /// </summary>
 public class BuyEgg : MonoBehaviour {
 	public Button btnInfo;
@@ -18,7 +18,7 @@ public class BuyEgg : MonoBehaviour {
 	/// <summary>
 	/// Tiers run from 0 to 4. Any other value leaves pokiInfo as it was.
 	/// </summary>
-	internal static int value = 0;
+	internal static int eggId = 0;
 
 	void Awake () {
 		egg = imgEgg.sprite;
@@ -59,7 +59,7 @@ public class BuyEgg : MonoBehaviour {
 
 	void ShowPoki()
 	{
-        print(value);
+        print(eggId);
 		
 		// Yellow: has IdNext and Id starts with "1". Blue: has IdNext and Id starts with "2".
 		// Legend: no IdNext. Any other prefix with IdNext is never drawn. Each list must be
@@ -71,7 +71,7 @@ public class BuyEgg : MonoBehaviour {
         int number = Random.Range(0, 100);
         // Yellow/blue/legend odds by tier: 0 gives 70/25/5, 1 gives 50/35/15, 2 gives 30/50/20, 3
         // gives 15/25/60 and 4 gives 5/15/80.
-        switch (value)
+        switch (eggId)
         {
             case 0:
                 if(number < 70)

@@ -8,7 +8,7 @@ public class ItemShop : MonoBehaviour {
     public Button btnBuy;
     public Text txtValue, txtPrice;
     private int value;
-    private int value2;
+    private int eggId;
     private float price;
     private float saleoff;
 
@@ -38,7 +38,7 @@ public class ItemShop : MonoBehaviour {
                     if (PlayerManager.Instance.ChangeGem(-priceToInt))
                     {
                         // The egg id is passed through a static field before the egg panel opens.
-                        BuyEgg.value = value2;
+                        BuyEgg.eggId = eggId;
                         PlayerManager.Instance.panelShop.clsBuyEgg.gameObject.SetActive(true);
                     }
                     break;
@@ -63,7 +63,7 @@ public class ItemShop : MonoBehaviour {
         imgGem.enabled = prElement.Parent.Name.ToString() != "Gem";
         if (prElement.Parent.Name.ToString() == "Egg")
         {
-            value2 = int.Parse(prElement.Attribute("id").Value);
+            eggId = int.Parse(prElement.Attribute("id").Value);
         }
         txtPrice.text = price + (prElement.Parent.Name.ToString() == "Gem" ? " $" : string.Empty);
         value = int.Parse(prElement.Attribute("value").Value);
