@@ -110,21 +110,21 @@ public class GridPokidex : MonoBehaviour
         int index = 0;
         foreach (var item in DataManager.docPokidex.Root.Elements())
         {
-            GameObject goTemp;
+            GameObject goCell;
             if (!isLoaded)
             {
-                goTemp = Instantiate(goItem);
-                goTemp.transform.parent = content;
-                goTemp.transform.localScale = Vector3.one;
+                goCell = Instantiate(goItem);
+                goCell.transform.parent = content;
+                goCell.transform.localScale = Vector3.one;
             }
             else
             {
-                goTemp = content.GetChild(index).gameObject;
+                goCell = content.GetChild(index).gameObject;
             }
 
             PokiInfo info = DataManager.ConvertXMLPokidexToPoki(item);
 
-            ItemPokidex itemPoki = goTemp.GetComponent<ItemPokidex>();
+            ItemPokidex itemPoki = goCell.GetComponent<ItemPokidex>();
             itemPoki.info = info;
             // The number is 1-based and zero-padded to three digits. For example, index 4 gives
             // "005" and index 119 gives "120".
@@ -169,7 +169,7 @@ public class GridPokidex : MonoBehaviour
         txtAtk.text = prItem.info.Atk + string.Empty;
         txtHp.text = prItem.info.Hp + string.Empty;
         txtMota.text = prItem.info.Des;
-        string idType = prItem.info.Id.Substring(0, 1);
+        string stage = prItem.info.Id.Substring(0, 1);
         txtNumber.text = "No." + prItem.idPoki;
     }
 
@@ -184,10 +184,10 @@ public class GridPokidex : MonoBehaviour
         txtMota.text = prItem.info.Des;
         // The first character of Id is the evolution stage. "2" and "3" pick btnPos2 and btnPos3;
         // anything else falls back to btnPos1.
-        string idType = prItem.info.Id.Substring(0, 1);
+        string stage = prItem.info.Id.Substring(0, 1);
         txtNumber.text = "No." + prItem.idPoki;
         PokiNext(prItem.info.Path);
-        switch (idType)
+        switch (stage)
         {
             case "2":
                 goSelect.transform.position = btnPos2.transform.position;
@@ -216,41 +216,41 @@ public class GridPokidex : MonoBehaviour
         btnPos3.gameObject.SetActive(false);
         for (int i = 0; i < content.childCount; i++)
         {
-            ItemPokidex itemTemp = content.GetChild(i).GetComponent<ItemPokidex>();
-            if (itemTemp.info.Path == prPath)
+            ItemPokidex cell = content.GetChild(i).GetComponent<ItemPokidex>();
+            if (cell.info.Path == prPath)
             {
-                int idType = int.Parse(itemTemp.info.Id.Substring(0, 1));
-                switch (idType)
+                int stage = int.Parse(cell.info.Id.Substring(0, 1));
+                switch (stage)
                 {
                     case 2:
-                        ItemPokidex itemWater = btnPos2.GetComponent<ItemPokidex>();
-                        itemWater.info = itemTemp.info;
-                        itemWater.idPoki = itemTemp.idPoki;
-                        itemWater.imgPoki.enabled = itemTemp.isActivate;
-                        itemWater.imgPoki.sprite = itemTemp.imgPoki.sprite;
-                        itemWater.imgType.sprite = itemTemp.imgType.sprite;
-                        itemWater.txtNumber.text = "No." + itemTemp.idPoki;
+                        ItemPokidex itemStage2 = btnPos2.GetComponent<ItemPokidex>();
+                        itemStage2.info = cell.info;
+                        itemStage2.idPoki = cell.idPoki;
+                        itemStage2.imgPoki.enabled = cell.isActivate;
+                        itemStage2.imgPoki.sprite = cell.imgPoki.sprite;
+                        itemStage2.imgType.sprite = cell.imgType.sprite;
+                        itemStage2.txtNumber.text = "No." + cell.idPoki;
                         btnPos2.gameObject.SetActive(true);
                         break;
                     case 3:
-                        ItemPokidex itemFire = btnPos3.GetComponent<ItemPokidex>();
-                        itemFire.info = itemTemp.info;
-                        itemFire.idPoki = itemTemp.idPoki;
-                        itemFire.imgPoki.enabled = itemTemp.isActivate;
-                        itemFire.imgPoki.sprite = itemTemp.imgPoki.sprite;
-                        itemFire.imgType.sprite = itemTemp.imgType.sprite;
-                        itemFire.txtNumber.text = "No." + itemTemp.idPoki;
+                        ItemPokidex itemStage3 = btnPos3.GetComponent<ItemPokidex>();
+                        itemStage3.info = cell.info;
+                        itemStage3.idPoki = cell.idPoki;
+                        itemStage3.imgPoki.enabled = cell.isActivate;
+                        itemStage3.imgPoki.sprite = cell.imgPoki.sprite;
+                        itemStage3.imgType.sprite = cell.imgType.sprite;
+                        itemStage3.txtNumber.text = "No." + cell.idPoki;
                         btnPos3.gameObject.SetActive(true);
                         break;
                     case 1:
                     default:
-                        ItemPokidex itemLeaf = btnPos1.GetComponent<ItemPokidex>();
-                        itemLeaf.info = itemTemp.info;
-                        itemLeaf.idPoki = itemTemp.idPoki;
-                        itemLeaf.imgPoki.enabled = itemTemp.isActivate;
-                        itemLeaf.imgPoki.sprite = itemTemp.imgPoki.sprite;
-                        itemLeaf.imgType.sprite = itemTemp.imgType.sprite;
-                        itemLeaf.txtNumber.text = "No." + itemTemp.idPoki;
+                        ItemPokidex itemStage1 = btnPos1.GetComponent<ItemPokidex>();
+                        itemStage1.info = cell.info;
+                        itemStage1.idPoki = cell.idPoki;
+                        itemStage1.imgPoki.enabled = cell.isActivate;
+                        itemStage1.imgPoki.sprite = cell.imgPoki.sprite;
+                        itemStage1.imgType.sprite = cell.imgType.sprite;
+                        itemStage1.txtNumber.text = "No." + cell.idPoki;
                         btnPos1.gameObject.SetActive(true);
                         break;
                 }
