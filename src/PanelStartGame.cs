@@ -156,12 +156,12 @@ public class PanelStartGame : MonoBehaviour
         switch (id)
         {
             case 0:
-                var img = pos1.GetComponent<Image>();
+                var imgPos1 = pos1.GetComponent<Image>();
                 imgTypePos1.sprite = sprType;
                 imgTypePos1.SetNativeSize();
 
-                img.sprite = spr;
-                img.SetNativeSize();
+                imgPos1.sprite = spr;
+                imgPos1.SetNativeSize();
                 for (int i = 0; i < starPos1.Length; i++)
                 {
                     // The first Star icons are shown. A Star count above the array length shows
@@ -170,22 +170,22 @@ public class PanelStartGame : MonoBehaviour
                 }
                 break;
             case 1:
-                var imgg = pos2.GetComponent<Image>();
-                imgg.sprite = spr;
+                var imgPos2 = pos2.GetComponent<Image>();
+                imgPos2.sprite = spr;
                 imgTypePos2.sprite = sprType;
                 imgTypePos2.SetNativeSize();
-                imgg.SetNativeSize();
+                imgPos2.SetNativeSize();
                 for (int i = 0; i < starPos2.Length; i++)
                 {
                     starPos2[i].gameObject.SetActive(i < info.Star);
                 }
                 break;
             case 2:
-                var imggg = pos3.GetComponent<Image>();
-                imggg.sprite = spr;
+                var imgPos3 = pos3.GetComponent<Image>();
+                imgPos3.sprite = spr;
                 imgTypePos3.sprite = sprType;
                 imgTypePos3.SetNativeSize();
-                imggg.SetNativeSize();
+                imgPos3.SetNativeSize();
                 for (int i = 0; i < starPos3.Length; i++)
                 {
                     starPos3[i].gameObject.SetActive(i < info.Star);
