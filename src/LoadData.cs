@@ -34,16 +34,16 @@ public class LoadData : MonoBehaviour {
 			btnPlay.gameObject.SetActive (false);
 		}
 
-		// Skills must load before the Pokidex. LoadSkill goes on to load it, and
+		// Skills must load before the Pokidex. LoadPokidexFile goes on to load it, and
 		// SaveDataPokidexFromServer looks up each skill description in docSkill.
 		if (!File.Exists (GlobalGame.pathSkill)) {
 			docSkill = XDocument.Parse(Resources.Load<TextAsset>("Data/Skill").text); 
 			docSkill.Save(GlobalGame.pathSkill);
-			LoadSkill ();
+			LoadPokidexFile ();
 		}
 		else {
 			docSkill = XDocument.Parse(System.IO.File.ReadAllText (GlobalGame.pathSkill));
-			LoadSkill ();
+			LoadPokidexFile ();
 		}
 	}
 
@@ -83,23 +83,23 @@ public class LoadData : MonoBehaviour {
 	/// docSkill and the saved skill file.
 	/// </summary>
 	private void SaveDataSkillFromServer(XDocument prDoc){
-		XDocument docTamp = new XDocument ();
-		docTamp.Add (new XElement ("Root"));
+		XDocument docNew = new XDocument ();
+		docNew.Add (new XElement ("Root"));
 		foreach (var item in prDoc.Root.Elements()) {
-			XElement itemTamp = new XElement ("Skill",
+			XElement xeSkill = new XElement ("Skill",
 				new XAttribute ("id", item.Element ("id_skill").Value),
 				new XAttribute ("des", item.Element ("description").Value)
 			);
-			docTamp.Root.Add (itemTamp);
+			docNew.Root.Add (xeSkill);
 		}
-		docSkill = docTamp;
-		docTamp.Save (GlobalGame.pathSkill);
-		LoadSkill ();
+		docSkill = docNew;
+		docNew.Save (GlobalGame.pathSkill);
+		LoadPokidexFile ();
 	}
 
 	private void SaveDataPokidexFromServer(XDocument prDoc){
-		XDocument docTamp = new XDocument ();
-		docTamp.Add (new XElement ("Root"));
+		XDocument docNew = new XDocument ();
+		docNew.Add (new XElement ("Root"));
 		foreach (var item in prDoc.Root.Elements()) {
 			// type_id "1" maps to "la", "2" maps to "lua", and any other value maps to "nuoc". For
 			// example, type 2 with folder "a" gives "lua\a".
@@ -107,7 +107,7 @@ public class LoadData : MonoBehaviour {
 			// Single throws unless exactly one skill matches this skill_id.
 			string des = docSkill.Root.Elements ().Where (x => x.Attribute ("id").Value == item.Element ("skill_id").Value).Select (x => x.Attribute ("des").Value).Single ();
 			// New entries always start with state and exp at 0, and an empty effect becomes "z1".
-			XElement itemTamp = new XElement ("Poki",
+			XElement xePoki = new XElement ("Poki",
 				new XAttribute ("state", 0),
 				new XAttribute ("id", item.Element("pokemon_id").Value),
 				new XAttribute ("des", des),
@@ -127,16 +127,16 @@ public class LoadData : MonoBehaviour {
 				new XAttribute ("typeskill", item.Element("skill_id").Value)
 
 			);
-			docTamp.Root.Add (itemTamp);
+			docNew.Root.Add (xePoki);
 		}
-		docPokidex = docTamp;
-		docTamp.Save (GlobalGame.pathPokidex);
+		docPokidex = docNew;
+		docNew.Save (GlobalGame.pathPokidex);
 	}
 
 	/// <summary>
 	/// Loads the Pokidex from the saved file, or on first run copies the bundled one to that path.
 	/// </summary>
-	private void LoadSkill(){
+	private void LoadPokidexFile(){
 		if (!File.Exists (GlobalGame.pathPokidex)) {
 			docPokidex = XDocument.Parse(Resources.Load<TextAsset>("Data/Pokidex").text); 
 			docPokidex.Save(GlobalGame.pathPokidex);
