@@ -71,13 +71,13 @@ public class PlayerManager : MonoBehaviour
         {
             // The stored string is parsed with the current culture, the same culture
             // DateTime.ToString used to write it.
-            DateTime time1 = DateTime.Parse(last_time);
+            DateTime savedTime = DateTime.Parse(last_time);
 
-            TimeSpan time = DateTime.UtcNow - time1;
+            TimeSpan elapsed = DateTime.UtcNow - savedTime;
 
             // The cast happens before the division: 20.9 minutes becomes 20, and 20 / 3 adds 6
             // energy.
-            nangluong += (int)time.TotalMinutes / 3;
+            nangluong += (int)elapsed.TotalMinutes / 3;
 
             if (nangluong > maxNangluong)
                 nangluong = maxNangluong;
