@@ -9,7 +9,7 @@ public class ManagerLoading : MonoBehaviour {
 
     private bool load;
 
-    private float value, space;
+    private float progress, distance;
     public Image imgLoading;
     public Transform trStart, trEnd;
     public ParticleSystem eff;
@@ -17,18 +17,18 @@ public class ManagerLoading : MonoBehaviour {
     {
         // The horizontal distance between the two markers. The particle effect travels along it as
         // the bar fills.
-        space = trEnd.position[0] - trStart.position[0];
+        distance = trEnd.position[0] - trStart.position[0];
         StartCoroutine(ShowText());
         InvokeRepeating("Loading", 0,0.005f);
     }
     void Loading()
     {
         // Each call adds deltaTime/5, so at one call per frame the bar fills in about 5 seconds.
-        value += Time.deltaTime / 5;
-        imgLoading.fillAmount = value;
-        eff.transform.position = trStart.position + new Vector3(space * value, 0);
+        progress += Time.deltaTime / 5;
+        imgLoading.fillAmount = progress;
+        eff.transform.position = trStart.position + new Vector3(distance * progress, 0);
 
-        if (value >= 1)
+        if (progress >= 1)
         {
             eff.gameObject.SetActive(false);
             // Setting load to false ends the dot loop in ShowText.
