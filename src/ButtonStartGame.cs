@@ -36,8 +36,7 @@ public class ButtonStartGame : MonoBehaviour {
             panelStartGame.gameObject.SetActive(false);
             PokiInfo info = panelStartGame.arrPoki[panelStartGame.idSelect];
             // The displayed name drops the first character of Id, so Id must not be empty.
-            string str = "You have chosen " + info.Id.Remove(0,1);
-            TutMessage.Instance.ShowTut(str, false);
+            TutMessage.Instance.ShowTut("You have chosen " + info.Id.Remove(0,1), false);
             int levelMax = info.MaxLevel;
             // The new entry starts at state 0, exp 0 and level 0.
             XElement xePoki = new XElement("Poki", new XAttribute("state", 0), new XAttribute("id", info.Id),

@@ -154,8 +154,7 @@ public class LoadData : MonoBehaviour {
 	/// </summary>
 	private void LoadPokidex(){
 		foreach (var item in docPokidex.Root.Elements()) {
-			PokiInfo _info = DataManager.ConvertXMLPokidexToPoki (item);
-			listPokidex.Add (_info);
+			listPokidex.Add (DataManager.ConvertXMLPokidexToPoki (item));
 		}
 		if (imgLoading) {
 			imgLoading.gameObject.SetActive (false);
