@@ -1,4 +1,4 @@
-// Issue 7's battle in the GamePlay scene: the start from SelectLevel, swaps and the turn's action,
+// The battle in the GamePlay scene: the start from SelectLevel, swaps and the turn's action,
 // the clock, the enemy's turn and its move search, the match search, damage by type, winning,
 // losing, pausing, the battle tutorials and the R key. Tiles are named by the cell they were dealt
 // to and keep the name as they move, so a cell's tile is found through GamePlayManager.ListItem.

@@ -1,4 +1,4 @@
-// Issue 3's jobs in the Main scene: the new game and its starter pick, the menu, the Pokidex, the
+// The jobs in the Main scene: the new game and its starter pick, the menu, the Pokidex, the
 // invite and mail panels, the header, and the main tutorial.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 5's jobs in the MyTeam scene: the grid and the saved team, placing by tap and by drag,
+// The jobs in the MyTeam scene: the grid and the saved team, placing by tap and by drag,
 // swapping and emptying slots, the refused double placement, filters and sorts, the held monster's
 // info and the team tutorial.
 using System.Linq;

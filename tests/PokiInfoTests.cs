@@ -1,4 +1,4 @@
-// Issue 4's monster info job: the info panel (TutPokiInfo) as Main carries it.
+// The monster info job: the info panel (TutPokiInfo) as Main carries it.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Issue 4's shop and egg jobs, and the refused purchase.
+// The shop and egg jobs, and the refused purchase.
 using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 7's skills job: each TypeSkill cast in the battle through EffSkill and EffectManager, its
+// The skills job: each TypeSkill cast in the battle through EffSkill and EffectManager, its
 // effect and the turns it lasts; and the info panel's preview of the attack and the skill.
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Issue 6's jobs on the Adventure path: the worlds in SelectStage, the difficulties and levels in
+// The jobs on the Adventure path: the worlds in SelectStage, the difficulties and levels in
 // SelectLevel with the energy they cost, the Loading bar into GamePlay, the select-stage tutorial
 // and Back; and the refused locked level and too little energy.
 using System.IO;

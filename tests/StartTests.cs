@@ -1,4 +1,4 @@
-// Issue 2's jobs from scene 0: the first run, a second run, the settings, the sign-in.
+// The jobs from scene 0: the first run, a second run, the settings, the sign-in.
 using System.IO;
 using System.Xml.Linq;
 using UnityEngine;

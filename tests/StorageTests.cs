@@ -1,4 +1,4 @@
-// Issue 8's jobs in the Stograge scene: levelling up by feeding, combining fossils, the skill-upgrade
+// The jobs in the Stograge scene: levelling up by feeding, combining fossils, the skill-upgrade
 // list and the fossil tutorial; the upgrades refused for lack of gold and the failed fossil roll.
 using System.Linq;
 using System.Xml.Linq;
