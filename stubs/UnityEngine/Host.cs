@@ -294,7 +294,7 @@ namespace UnityEngine
 				if (c.done) return;
 				if (!more) { c.stack.Pop(); continue; }
 				var y = top.Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction && !((IEnumerator)y).MoveNext()))
+				if (y is IEnumerator nested && !(y is CustomYieldInstruction && !nested.MoveNext()))
 				{
 					if (y is CustomYieldInstruction) { c.waitingOn = null; c.stack.Push(nested); return; }
 					c.stack.Push(nested);
