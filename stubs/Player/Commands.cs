@@ -78,10 +78,10 @@ public static class Commands
 	/// </summary>
 	public static GameObject Find(string name)
 	{
-		var at = name.Split('#');
-		var found = at.Length > 1
+		var parts = name.Split('#');
+		var found = parts.Length > 1
 			? Host.LiveObjects().Where(g => g.transform.parent == null).SelectMany(g => Hierarchy(g.transform))
-				.Where(g => g.activeInHierarchy && Matches(g, at[0])).ElementAtOrDefault(int.Parse(at[1]) - 1)
+				.Where(g => g.activeInHierarchy && Matches(g, parts[0])).ElementAtOrDefault(int.Parse(parts[1]) - 1)
 			: Host.LiveObjects().Where(g => Matches(g, name)).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
 		if (found == null) throw new ArgumentException("no object " + name);
 		return found;
