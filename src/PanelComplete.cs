@@ -189,8 +189,8 @@ public class PanelComplete : MonoBehaviour
 	/// ticks, about 0.75 s.
 	/// </summary>
 	void EffValue() {
-        dCoin += (7);
-        dExp += (7);
+        dCoin += 7;
+        dExp += 7;
         if(dCoin >= coin) {
             dCoin = coin;
         }
